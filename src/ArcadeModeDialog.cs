@@ -37,7 +37,7 @@ public class ArcadeModeDialog : Dialog<ArcadeModeDialogContext> {
         var iconTransform = image.GetComponent<RectTransform>();
         //x方向移动的最终坐标
         int moveX = -300;
-        if (dialogContext.type == ArcadeModeType.Arcade) {
+        if (dialogContext.type == ArcadeModeType.Boss) {
             title.text = "ARCADE MODE";
             bgImage.sprite = Resources.Load<Sprite>("Images/arcade_mode_bg");
             image.sprite = Resources.Load<Sprite>("Images/ic_arcade_mode");

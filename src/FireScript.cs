@@ -63,7 +63,7 @@ public class FireScript : MonoBehaviour
         }
 	}
 
-	void PutOut()
+	public void PutOut()
 	{
         SetStartLifeTime(0);
 

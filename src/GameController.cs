@@ -1025,7 +1025,7 @@ public class GameController : BasePageController
 	{
 		if (GameRecord.CurrentChapter.IsTutorial) {
 			if (GameRecord.CurrentChapter.GetLastLevel() == currentLevel) {
-				var context = new WinPageDialogContext(true, inkUsed, 3, 3, false);
+				var context = new WinPageDialogContext(true, inkUsed, 3, 3, false, false);
 				ShowWinPage(context);
 			} else {
 				SceneNavigator.GotoLevel(currentLevel+1);

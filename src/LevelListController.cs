@@ -197,7 +197,7 @@ public class LevelListController : BasePageController
             SceneNavigator.mIsChallenge = false;
             Reg.isFromHintNotify = true;
             var levelNum = GameRecord.MaxPassedLevel + 1;
-            var screenshotPath = Utils.ImageUtil.GetPassedScreenshotFilePath(Reg.isWin, levelNum);
+            var screenshotPath = Utils.ImageUtil.GetPassedScreenshotFilePath(true, GameRecord.GetRealLevelId(levelNum));
             var videoFilePath = Utils.ImageUtil.GetVideoFilePath();
             PlatformUtils.ShowGameCenter(true, levelNum, false, screenshotPath, videoFilePath, 0);
             return;
@@ -209,7 +209,7 @@ public class LevelListController : BasePageController
             // The recommended level is counted without tutorial levels, so the tutorial count is
             // added to get a global level number.
             var levelNum = PlatformUtils.GetRecommendLevel() + GameRecord.TutorialLevelCount;
-            var screenshotPath = Utils.ImageUtil.GetPassedScreenshotFilePath(Reg.isWin, levelNum);
+            var screenshotPath = Utils.ImageUtil.GetPassedScreenshotFilePath(true, GameRecord.GetRealLevelId(levelNum));
             var videoFilePath = Utils.ImageUtil.GetVideoFilePath();
             PlatformUtils.ShowGameCenter(true, levelNum, false, screenshotPath, videoFilePath, 0);
             return;
@@ -219,7 +219,7 @@ public class LevelListController : BasePageController
             SceneNavigator.mIsChallenge = false;
             Reg.isFromVideoCommentNotify = true;
             var levelNum = GameRecord.GetOrderById(PlatformUtils.GetVideoLikeNotifyDisplayLevel());
-            var screenshotPath = Utils.ImageUtil.GetPassedScreenshotFilePath(Reg.isWin, levelNum);
+            var screenshotPath = Utils.ImageUtil.GetPassedScreenshotFilePath(true, GameRecord.GetRealLevelId(levelNum));
             var videoFilePath = Utils.ImageUtil.GetVideoFilePath();
             PlatformUtils.ShowGameCenter(true, levelNum, false, screenshotPath, videoFilePath, 0);
             return;

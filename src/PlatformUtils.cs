@@ -32,7 +32,7 @@ public class PlatformUtils
 		}
 		Debug.Log("Analytics.SE: " + category + "," + action + "," + label);
 	}
-    public static void ReportRealTimeEvent(string category, string action, string label)
+    public static void ReportRealTimeEvent(string category, string action, string label = "")
     {
         if (Application.platform == RuntimePlatform.Android && analyticsHelperClass != null)
         {

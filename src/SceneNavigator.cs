@@ -125,7 +125,7 @@ public class SceneNavigator
         }
     }
 
-    public static void RefreshLevel(int level, bool refreshWithShowHint)
+    public static void RefreshLevel(int level, bool refreshWithShowHint = false)
     {
         if (TransitionHelper.Instance.IsTransitionAnimating())
         {

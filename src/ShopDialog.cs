@@ -287,7 +287,7 @@ public class ShopDialog : Dialog
     private void UpdateSupplyVideoButton()
     {
         bool isLoaded = AppHintRewardAd.GetInk.IsLoadedWhenShow();
-        supplyVideoButton.image.sprite = ImageUtil.GetButtonImage(isLoaded ? ButtonImageType.Type2 : ButtonImageType.Type0);
+        supplyVideoButton.image.sprite = ImageUtil.GetButtonImage(isLoaded ? ButtonImageType.ORANGE : ButtonImageType.DISABLE);
         videoIconImage.gameObject.SetActive(isLoaded);
         videoLoadingImage.gameObject.SetActive(!isLoaded);
     }

@@ -9,6 +9,10 @@ public class SplashController : MonoBehaviour
     void Awake()
     {
         var gameRecord = new GameRecord();
+        // The ad slots are joined to their dispatcher events, and the report fields are read,
+        // once per launch.
+        VideoController.Instance.Setup();
+        ReportHelper.Initiazlize();
     }
 
     void Start()

@@ -77,8 +77,8 @@ public class WaterFireContainer : MonoBehaviour {
 
     void FireSmallerAnim() {
         Timer.Schedule(2.5f, ()=>{
-            // The fire object needs a fire_wiggle component.
-            fire.GetComponent<fire_wiggle>().PutOut();
+            // The fire object needs a FireScript component.
+            fire.GetComponent<FireScript>().PutOut();
         }, this);
     }
 
