@@ -221,6 +221,20 @@ public class UserStrategy
         return SceneNavigator.mIsChallenge && CPlayerPrefs.EverShowEraserGuide() == false;
     }
 
+    /// <summary>
+    /// The arcade-mode banner shows on a level not yet passed.
+    /// </summary>
+    public static bool ShouldShowNewChapterInfo() {
+        return GameRecord.CurrentLevel > GameRecord.MaxPassedLevel;
+    }
+
+    /// <summary>
+    /// The new challenge chapter banner shows on the first level of a chapter.
+    /// </summary>
+    public static bool ShouldShowNewChallengeInfo() {
+        return ChallengeInfos.Instance.IsCurrentLevelChapterStart();
+    }
+
 
     public static void RecordRetryTimes() {
         if (!SceneNavigator.mIsChallenge)

@@ -1,0 +1,7 @@
+/// <summary>
+/// Dialog prefab names.
+/// </summary>
+public static class DIALOG_ID
+{
+    public const string ChallengeChapterCompleteDialog = "ChallengeChapterCompleteDialog";
+}
