@@ -6,14 +6,14 @@ using UnityEngine.UI;
 
 namespace DG.Tweening.Core
 {
-    internal static class DOTweenCoreNamespace
+    internal static class Placeholder
     {
     }
 }
 
 namespace DG.Tweening.Plugins.Core.PathCore
 {
-    internal static class DOTweenPathCoreNamespace
+    internal static class Placeholder
     {
     }
 }

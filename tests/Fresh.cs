@@ -1,0 +1,35 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in and the game keep static state, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game anew for a test, as a launch would: an empty engine, and the game's static
+/// records read again from the data folder (a new empty one for a fresh install).
+/// </summary>
+public static class Fresh
+{
+    public static string Install()
+    {
+        var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir);
+        Relaunch();
+        return dir;
+    }
+
+    /// <summary>Quits and launches again on the same data folder.</summary>
+    public static void Relaunch()
+    {
+        Host.Reset();
+        SceneNavigator.mIsChallenge = false;
+        foreach (var type in new[] { typeof(SceneNavigator), typeof(GameRecord), typeof(UserStrategy), typeof(GameOptions),
+            typeof(LanguageManager), typeof(InkColorManager), typeof(UserBehaviour) })
+        {
+            type.TypeInitializer?.Invoke(null, null);
+        }
+    }
+}
