@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
@@ -29,7 +30,15 @@ public static class Fresh
         foreach (var type in new[] { typeof(SceneNavigator), typeof(GameRecord), typeof(UserStrategy), typeof(GameOptions),
             typeof(LanguageManager), typeof(InkColorManager), typeof(UserBehaviour) })
         {
-            type.TypeInitializer?.Invoke(null, null);
+            // Reflection runs a type initializer only once on .NET 10, so it is called again through IL.
+            if (type.TypeInitializer != null)
+            {
+                var rerun = new DynamicMethod("Rerun", null, Type.EmptyTypes, typeof(Fresh).Module, true);
+                var il = rerun.GetILGenerator();
+                il.Emit(OpCodes.Call, type.TypeInitializer);
+                il.Emit(OpCodes.Ret);
+                rerun.Invoke(null, null);
+            }
         }
     }
 }
