@@ -277,7 +277,9 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public void PlayOneShot(AudioClip clip) { }
+        /// <summary>Stand-in only: the clip PlayOneShot was last given.</summary>
+        public AudioClip lastOneShot { get; private set; }
+        public void PlayOneShot(AudioClip clip) { lastOneShot = clip; }
         public void Stop() { }
         public void Pause() { }
         public void UnPause() { }

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
@@ -13,6 +15,8 @@ using Xunit;
 /// </summary>
 public static class Fresh
 {
+    private static readonly HashSet<Type> started = new HashSet<Type>();
+
     public static string Install()
     {
         var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
@@ -30,8 +34,13 @@ public static class Fresh
         foreach (var type in new[] { typeof(SceneNavigator), typeof(GameRecord), typeof(UserStrategy), typeof(GameOptions),
             typeof(LanguageManager), typeof(InkColorManager), typeof(UserBehaviour) })
         {
-            // Reflection runs a type initializer only once on .NET 10, so it is called again through IL.
-            if (type.TypeInitializer != null)
+            // A type's first start is the runtime's own; reflection runs a type initializer only
+            // once on .NET 10, so a later start calls it again through IL.
+            if (started.Add(type))
+            {
+                RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+            }
+            else if (type.TypeInitializer != null)
             {
                 var rerun = new DynamicMethod("Rerun", null, Type.EmptyTypes, typeof(Fresh).Module, true);
                 var il = rerun.GetILGenerator();

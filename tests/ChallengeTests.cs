@@ -1,0 +1,168 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class ChallengeTests
+{
+    static ChallengeInfos Ch { get { return ChallengeInfos.Instance; } }
+
+    /// <summary>A scene's TransitionHelper, which every route asks before it moves.</summary>
+    static void Scene()
+    {
+        new GameObject("TransitionHelper").AddComponent<TransitionHelper>();
+    }
+
+    /// <summary>A won level as GameController.ChallengeGameOver takes it: Win, then on to the next level or back to the list.</summary>
+    static void WinLevel()
+    {
+        Ch.Win();
+        if (Ch.currentLevelOrder == 1)
+        {
+            SceneNavigator.GotoChanllengeList(false, false);
+        }
+        else
+        {
+            SceneNavigator.GotoChallenge(false);
+        }
+    }
+
+    [Fact]
+    public void StartOpensTheFirstLevelOfTheChosenChallengeAndRemembersIt()
+    {
+        Fresh.Install();
+        Scene();
+        SceneNavigator.StartChallenge(2, false);
+
+        ChallengeConfig cfg = Ch.GetCurrentChallengeConfig();
+        Assert.Equal(2, cfg.id);
+        Assert.Equal(1, Ch.currentLevelOrder);
+        Assert.Equal(cfg.levels[0], Ch.currentLevelId);
+        Assert.True(SceneNavigator.mIsChallenge);
+        Assert.Equal("Level" + cfg.levels[0], SceneManager.GetActiveScene().name);
+        Fresh.Relaunch();
+        Assert.Equal(2, PlayerPrefs.GetInt("last_challenge_id", 0));
+    }
+
+    [Fact]
+    public void WinsAdvanceThroughTheChaptersAndTheLastWrapsToTheList()
+    {
+        Fresh.Install();
+        Scene();
+        SceneNavigator.StartChallenge(1, false);
+        ChallengeConfig cfg = Ch.GetCurrentChallengeConfig();
+        int n = cfg.levelCountPerChapter;
+        for (int i = 1; i < n; i++)
+        {
+            Assert.False(Ch.IsCurrentLevelChapterLast());
+            WinLevel();
+        }
+        Assert.True(Ch.IsCurrentLevelChapterLast());
+        Assert.Equal(n, Ch.GetCurrentLevelInChapter());
+        WinLevel();
+
+        Assert.Equal(n + 1, Ch.currentLevelOrder);
+        Assert.Equal(2, Ch.GetCurrentChapter());
+        Assert.Equal(1, Ch.GetCurrentLevelInChapter());
+        Assert.Equal("Level" + cfg.levels[n], SceneManager.GetActiveScene().name);
+        Assert.False(Ch.IsEverChallengeFinished(1));
+
+        while (!Ch.IsCurrentChallengeLast())
+        {
+            WinLevel();
+        }
+        WinLevel();
+        Assert.Equal(1, Ch.currentLevelOrder);
+        Assert.Equal("ChallengeList", SceneManager.GetActiveScene().name);
+        Assert.True(Ch.IsEverChallengeFinished(1));
+        Assert.False(Ch.IsEverChallengeFinished(2));
+    }
+
+    [Fact]
+    public void RestartGoesBackToTheStartOfTheChapter()
+    {
+        Fresh.Install();
+        Scene();
+        SceneNavigator.StartChallenge(1, false);
+        ChallengeConfig cfg = Ch.GetCurrentChallengeConfig();
+        int n = cfg.levelCountPerChapter;
+        for (int i = 0; i < n + 2; i++)
+        {
+            WinLevel();
+        }
+        SceneNavigator.ReStartChallenge(false);
+        Assert.Equal(n + 1, Ch.currentLevelOrder);
+        Assert.Equal("Level" + cfg.levels[n], SceneManager.GetActiveScene().name);
+
+        // Once every level is passed, a restart begins the challenge anew.
+        while (!Ch.IsCurrentChallengeLast())
+        {
+            WinLevel();
+        }
+        WinLevel();
+        SceneNavigator.ReStartChallenge(false);
+        Assert.Equal(1, Ch.currentLevelOrder);
+        Assert.Equal(cfg.levels[0], Ch.currentLevelId);
+    }
+
+    [Fact]
+    public void ContinuesAreCountedPerChapterAndNotOfferedOnItsFirstLevel()
+    {
+        Fresh.Install();
+        Scene();
+        SceneNavigator.StartChallenge(1, false);
+        int max = Ch.GetCurrentChallengeConfig().maxReviveCountPerChapter;
+        Assert.True(max > 0);
+        Assert.False(Ch.IsShowContinue());
+
+        WinLevel();
+        for (int i = 0; i < max; i++)
+        {
+            Assert.True(Ch.IsShowContinue());
+            Ch.RecordContinueCount();
+        }
+        Assert.False(Ch.IsShowContinue());
+        WinLevel();
+        Assert.False(Ch.IsShowContinue());
+        Assert.Equal(0, Ch.GetLeftContinueCount());
+
+        // The chapter's last win gives the budget back for the next chapter.
+        while (!Ch.IsCurrentLevelChapterLast())
+        {
+            WinLevel();
+        }
+        WinLevel();
+        WinLevel();
+        Assert.True(Ch.IsShowContinue());
+        Assert.Equal(max, Ch.GetLeftContinueCount());
+
+        Ch.RecordContinueCount();
+        SceneNavigator.ReStartChallenge(false);
+        Assert.Equal(max, Ch.GetLeftContinueCount());
+    }
+
+    [Fact]
+    public void ProgressIsSavedAndReadBackAfterARelaunch()
+    {
+        Fresh.Install();
+        Scene();
+        SceneNavigator.StartChallenge(1, false);
+        ChallengeConfig cfg = Ch.GetCurrentChallengeConfig();
+        int n = cfg.levelCountPerChapter;
+        // A full run, then a replay into its second chapter: the best and the current run differ.
+        for (int i = 0; i < cfg.GetLevelCount() + n + 1; i++)
+        {
+            WinLevel();
+        }
+        Assert.True(File.Exists(Application.persistentDataPath + ChallengeInfos.progressFileName));
+
+        Fresh.Relaunch();
+        Scene();
+        Assert.True(Ch.IsEverChallengeFinished(1));
+        Assert.Equal(2, Ch.GetPlayingChapter(1));
+        Assert.Equal(1, Ch.GetPlayingChapter(2));
+        SceneNavigator.StartChallenge(1, false);
+        Assert.Equal(n + 1, Ch.currentLevelOrder);
+        Assert.Equal("Level" + cfg.levels[n], SceneManager.GetActiveScene().name);
+    }
+}
