@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Reflection.Emit;
 using UnityEngine;
@@ -30,17 +31,24 @@ public static class Fresh
     public static void Relaunch()
     {
         Host.Reset();
-        SceneNavigator.mIsChallenge = false;
-        foreach (var type in new[] { typeof(SceneNavigator), typeof(GameRecord), typeof(UserStrategy), typeof(GameOptions),
+        foreach (var type in new[] { typeof(SceneNavigator), typeof(UserStrategy), typeof(GameRecord), typeof(GameOptions),
             typeof(LanguageManager), typeof(InkColorManager), typeof(UserBehaviour) })
         {
-            // A type's first start is the runtime's own; reflection runs a type initializer only
-            // once on .NET 10, so a later start calls it again through IL.
+            // A type's first start is the runtime's own. Later starts clear its static fields and
+            // call its initializer again through IL, as reflection runs one only once on .NET 10.
             if (started.Add(type))
             {
                 RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+                continue;
             }
-            else if (type.TypeInitializer != null)
+            foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (!field.IsLiteral && !field.IsInitOnly)
+                {
+                    field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+                }
+            }
+            if (type.TypeInitializer != null)
             {
                 var rerun = new DynamicMethod("Rerun", null, Type.EmptyTypes, typeof(Fresh).Module, true);
                 var il = rerun.GetILGenerator();
