@@ -194,20 +194,27 @@ namespace UnityEngine
         }
 
         /// <summary>Finds an active object by name, or by a path of names such as "LevelUI/NavBar/HintButton".</summary>
+        /// <summary>A path needs its first object active; below it, as Transform.Find, inactive children are found too.</summary>
         public static GameObject Find(string name)
         {
             bool rooted = name.StartsWith("/");
             string[] parts = name.TrimStart('/').Split('/');
-            foreach (GameObject go in Host.LiveObjects())
+            foreach (GameObject go in Host.objects.ToArray())
             {
+                if (go.destroyed || go.IsAsset)
+                {
+                    continue;
+                }
                 Transform t = go.transform;
+                Transform top = null;
                 int i = parts.Length - 1;
                 while (i >= 0 && t != null && t.gameObject.name == parts[i])
                 {
+                    top = t;
                     t = t.parent;
                     i--;
                 }
-                if (i < 0 && (!rooted || t == null))
+                if (i < 0 && (!rooted || t == null) && top.gameObject.activeInHierarchy)
                 {
                     return go;
                 }
