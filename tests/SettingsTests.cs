@@ -63,6 +63,9 @@ public class SettingsTests
         sound.GetComponent<Button>().onClick.Invoke();
         Assert.False(sound.IsOn);
         Assert.False(GameOptions.Instance.IsSoundOn);
+        // Notifications are the platform's setting (none off Android); the page only passes it on.
+        GameObject.Find("SettingsController/Notification").GetComponent<Button>().onClick.Invoke();
+        Assert.False(GameOptions.Instance.IsNotificationOn);
         // The player leaves the app; the page saves on pause.
         page.gameObject.SendMessage("OnApplicationPause", true);
 
@@ -71,7 +74,7 @@ public class SettingsTests
         Page(out sound, out _);
         Host.Frame();
         Assert.False(sound.IsOn);
-        Assert.True(GameObject.Find("SettingsController/Sound/Off") != null);
+        Assert.True(GameObject.Find("SettingsController/Sound/Off").activeSelf);
     }
 
     [Fact]
