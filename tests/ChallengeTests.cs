@@ -7,10 +7,13 @@ public class ChallengeTests
 {
     static ChallengeInfos Ch { get { return ChallengeInfos.Instance; } }
 
-    /// <summary>A scene's TransitionHelper, which every route asks before it moves.</summary>
-    static void Scene()
+    /// <summary>A fresh install with the kept objects, playing the given challenge from its first level.</summary>
+    static ChallengeConfig Start(int id)
     {
-        new GameObject("TransitionHelper").AddComponent<TransitionHelper>();
+        Fresh.Install();
+        Scene.Kept();
+        SceneNavigator.StartChallenge(id, false);
+        return Ch.GetCurrentChallengeConfig();
     }
 
     /// <summary>A won level as GameController.ChallengeGameOver takes it: Win, then on to the next level or back to the list.</summary>
@@ -30,11 +33,7 @@ public class ChallengeTests
     [Fact]
     public void StartOpensTheFirstLevelOfTheChosenChallengeAndRemembersIt()
     {
-        Fresh.Install();
-        Scene();
-        SceneNavigator.StartChallenge(2, false);
-
-        ChallengeConfig cfg = Ch.GetCurrentChallengeConfig();
+        ChallengeConfig cfg = Start(2);
         Assert.Equal(2, cfg.id);
         Assert.Equal(1, Ch.currentLevelOrder);
         Assert.Equal(cfg.levels[0], Ch.currentLevelId);
@@ -47,10 +46,7 @@ public class ChallengeTests
     [Fact]
     public void WinsAdvanceThroughTheChaptersAndTheLastWrapsToTheList()
     {
-        Fresh.Install();
-        Scene();
-        SceneNavigator.StartChallenge(1, false);
-        ChallengeConfig cfg = Ch.GetCurrentChallengeConfig();
+        ChallengeConfig cfg = Start(1);
         int n = cfg.levelCountPerChapter;
         for (int i = 1; i < n; i++)
         {
@@ -81,10 +77,7 @@ public class ChallengeTests
     [Fact]
     public void RestartGoesBackToTheStartOfTheChapter()
     {
-        Fresh.Install();
-        Scene();
-        SceneNavigator.StartChallenge(1, false);
-        ChallengeConfig cfg = Ch.GetCurrentChallengeConfig();
+        ChallengeConfig cfg = Start(1);
         int n = cfg.levelCountPerChapter;
         for (int i = 0; i < n + 2; i++)
         {
@@ -108,10 +101,7 @@ public class ChallengeTests
     [Fact]
     public void ContinuesAreCountedPerChapterAndNotOfferedOnItsFirstLevel()
     {
-        Fresh.Install();
-        Scene();
-        SceneNavigator.StartChallenge(1, false);
-        int max = Ch.GetCurrentChallengeConfig().maxReviveCountPerChapter;
+        int max = Start(1).maxReviveCountPerChapter;
         Assert.True(max > 0);
         Assert.False(Ch.IsShowContinue());
 
@@ -144,10 +134,7 @@ public class ChallengeTests
     [Fact]
     public void ProgressIsSavedAndReadBackAfterARelaunch()
     {
-        Fresh.Install();
-        Scene();
-        SceneNavigator.StartChallenge(1, false);
-        ChallengeConfig cfg = Ch.GetCurrentChallengeConfig();
+        ChallengeConfig cfg = Start(1);
         int n = cfg.levelCountPerChapter;
         // A full run, then a replay into its second chapter: the best and the current run differ.
         for (int i = 0; i < cfg.GetLevelCount() + n + 1; i++)
@@ -157,7 +144,7 @@ public class ChallengeTests
         Assert.True(File.Exists(Application.persistentDataPath + ChallengeInfos.progressFileName));
 
         Fresh.Relaunch();
-        Scene();
+        Scene.Kept();
         Assert.True(Ch.IsEverChallengeFinished(1));
         Assert.Equal(2, Ch.GetPlayingChapter(1));
         Assert.Equal(1, Ch.GetPlayingChapter(2));

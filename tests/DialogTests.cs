@@ -1,54 +1,22 @@
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Scene;
 
 public class DialogTests
 {
-    static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-    }
-
-    static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform);
-        return go.GetComponent<T>() ?? go.AddComponent<T>();
-    }
-
-    static Switch NewSwitch(GameObject parent, string name)
-    {
-        var s = Child<Switch>(parent, name);
-        s.gameObject.AddComponent<Button>();
-        Set(s, "onImage", Child<Transform>(s.gameObject, "On").gameObject);
-        Set(s, "offImage", Child<Transform>(s.gameObject, "Off").gameObject);
-        return s;
-    }
-
-    /// <summary>The Settings scene as laid out in the editor (page controller, transition helper), with the kept AudioManager.</summary>
+    /// <summary>The Settings scene with its page, and the kept TransitionHelper and AudioManager.</summary>
     static SettingsController OpenSettings()
     {
         SettingsController settings = null;
-        var audio = new GameObject("AudioManager");
-        Set(audio.AddComponent<AudioManager>(), "soundEffect", audio.AddComponent<AudioSource>());
-        Object.DontDestroyOnLoad(audio);
+        Scene.Kept();
         Host.SceneLoaded = name =>
         {
-            if (name != "Settings")
+            if (name == "Settings")
             {
-                return;
+                settings = SettingsTests.Page(out _, out _);
             }
-            var canvas = Host.Prefab("TransitionCanvas");
-            Child<RawImage>(canvas, "RawImage");
-            new GameObject("TransitionHelper").AddComponent<TransitionHelper>().transitionPrefab = canvas;
-            var root = new GameObject("Canvas");
-            settings = root.AddComponent<SettingsController>();
-            Set(settings, "versionText", Child<Text>(root, "Version"));
-            Set(settings, "langText", Child<Text>(root, "Lang"));
-            Set(settings, "soundSwitch", NewSwitch(root, "Sound"));
-            Set(settings, "notificationSwitch", NewSwitch(root, "Notification"));
         };
         SceneManager.LoadScene("Settings");
         Host.Frame();

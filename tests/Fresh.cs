@@ -5,6 +5,8 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Reflection.Emit;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 // The engine stand-in and the game keep static state, so tests run one at a time.
@@ -57,5 +59,58 @@ public static class Fresh
                 rerun.Invoke(null, null);
             }
         }
+    }
+}
+
+/// <summary>Builds the objects the game's scenes and prefabs hold, as the editor lays them out.</summary>
+public static class Scene
+{
+    /// <summary>A new object with component T, a child of parent (a root object when parent is null).</summary>
+    public static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        var go = new GameObject(name);
+        if (parent != null)
+        {
+            go.transform.SetParent(parent.transform);
+        }
+        return go.AddComponent<T>();
+    }
+
+    /// <summary>Fills a private [SerializeField] as the scene would.</summary>
+    public static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+    }
+
+    /// <summary>
+    /// What the scenes keep across loads: the TransitionHelper, whose overlay prefab has a "RawImage"
+    /// child, and the AudioManager; returns the AudioManager's effects source.
+    /// </summary>
+    public static AudioSource Kept()
+    {
+        var overlay = Host.Prefab("TransitionCanvas");
+        Child<RawImage>(overlay, "RawImage");
+        var helper = Child<TransitionHelper>(null, "TransitionHelper");
+        helper.transitionPrefab = overlay;
+        UnityEngine.Object.DontDestroyOnLoad(helper);
+        var audio = Child<AudioManager>(null, "AudioManager");
+        var source = audio.gameObject.AddComponent<AudioSource>();
+        Set(audio, "soundEffect", source);
+        UnityEngine.Object.DontDestroyOnLoad(audio);
+        return source;
+    }
+
+    /// <summary>Loads the Splash scene, which holds the SplashController, and runs its first frame.</summary>
+    public static void Splash()
+    {
+        Host.SceneLoaded = name =>
+        {
+            if (name == "Splash")
+            {
+                Child<SplashController>(null, "SplashController");
+            }
+        };
+        SceneManager.LoadScene("Splash");
+        Host.Frame();
     }
 }

@@ -3,27 +3,26 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Scene;
 
 public class InkColorTests
 {
     static List<BottleShopItem> OpenBottleShop()
     {
-        SoundTests.PutAudioManager();
+        Scene.Kept();
         ShopTests.PutShopDialog();
         GameObject cell = Host.Prefab("Cells/BottleShopItem");
         BottleShopItem item = cell.AddComponent<BottleShopItem>();
-        ShopTests.Set(item, "bottleImage", ShopTests.Child<Image>(cell, "Bottle"));
-        ShopTests.Set(item, "bottleButton", ShopTests.Child<Button>(cell, "BottleButton"));
-        ShopTests.Set(item, "videoButton", ShopTests.Child<Button>(cell, "Buy"));
-        ShopTests.Set(item, "costText", ShopTests.Child<Text>(cell, "Cost"));
-        var mark = new GameObject("Selected");
-        mark.transform.SetParent(cell.transform);
-        ShopTests.Set(item, "selectedMark", mark);
+        Set(item, "bottleImage", Child<Image>(cell, "Bottle"));
+        Set(item, "bottleButton", Child<Button>(cell, "BottleButton"));
+        Set(item, "videoButton", Child<Button>(cell, "Buy"));
+        Set(item, "costText", Child<Text>(cell, "Cost"));
+        Set(item, "selectedMark", Child<Transform>(cell, "Selected").gameObject);
 
         GameObject root = Host.Prefab("Dialogs/InkBottlesShopDialog");
         InkBottlesShopDialog dialog = root.AddComponent<InkBottlesShopDialog>();
-        ShopTests.Set(dialog, "scrollContent", ShopTests.Child<RectTransform>(root, "Content"));
-        ShopTests.Set(dialog, "shopItemPrefab", item);
+        Set(dialog, "scrollContent", Child<RectTransform>(root, "Content"));
+        Set(dialog, "shopItemPrefab", item);
         DialogUtil.ShowDialog("InkBottlesShopDialog");
         Host.Frame();
         return Object.FindObjectsOfType<BottleShopItem>().ToList();

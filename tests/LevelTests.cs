@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Scene;
 
 public class LevelTests
 {
@@ -13,11 +14,6 @@ public class LevelTests
         var go = new GameObject(name);
         go.transform.SetParent(parent.transform);
         return go;
-    }
-
-    static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        return ShopTests.Child<T>(parent, name);
     }
 
     /// <summary>A Level&lt;realId&gt; scene as the editor lays it out, only the parts GameController's Start and win/loss touch.</summary>
@@ -40,22 +36,22 @@ public class LevelTests
             Child<Image>(Child<Image>(nav, name).gameObject, "WhiteBg");
         }
         var stars = Child<StarProgress>(nav, "StarProgress");
-        ShopTests.Set(stars, "bar", Child<Image>(stars.gameObject, "Bar"));
-        ShopTests.Set(stars, "twoStarMark", Child<Image>(stars.gameObject, "TwoStar"));
-        ShopTests.Set(stars, "threeStarMark", Child<Image>(stars.gameObject, "ThreeStar"));
+        Set(stars, "bar", Child<Image>(stars.gameObject, "Bar"));
+        Set(stars, "twoStarMark", Child<Image>(stars.gameObject, "TwoStar"));
+        Set(stars, "threeStarMark", Child<Image>(stars.gameObject, "ThreeStar"));
         var hint = Child<Button>(nav, "HintButton").gameObject;
         var anim = hint.AddComponent<HintButtonAnim>();
-        ShopTests.Set(anim, "hintButton", hint.GetComponent<RectTransform>());
-        ShopTests.Set(anim, "flashShadow", Child<Image>(hint, "FlashShadow").gameObject);
+        Set(anim, "hintButton", hint.GetComponent<RectTransform>());
+        Set(anim, "flashShadow", Child<Image>(hint, "FlashShadow").gameObject);
         Child<Image>(Node(hint, "HintImage"), "Image");
         Child<Image>(hint, "LightBg");
         var floatHint = Child<FloatHintAnim>(nav, "FloatHintContainer");
-        ShopTests.Set(floatHint, "clickArea", Child<Button>(floatHint.gameObject, "ClickArea"));
+        Set(floatHint, "clickArea", Child<Button>(floatHint.gameObject, "ClickArea"));
         Child<Text>(nav, "CoinText").gameObject.AddComponent<Button>();
         Child<Button>(ui, "SkipButton");
         var progress = Child<LevelProgressSetter>(ui, "LevelProgress");
-        ShopTests.Set(progress, "progressImage", Child<Image>(progress.gameObject, "Bar"));
-        ShopTests.Set(progress, "progressText", Child<Text>(progress.gameObject, "Text"));
+        Set(progress, "progressImage", Child<Image>(progress.gameObject, "Bar"));
+        Set(progress, "progressText", Child<Text>(progress.gameObject, "Text"));
         Child<Text>(Child<Text>(ui, "LevelInfo").gameObject, "LevelText");
 
         new GameObject("Painter").AddComponent<PhysicsLinePainter>();
@@ -72,12 +68,7 @@ public class LevelTests
     static List<string> Game()
     {
         Fresh.Install();
-        var overlay = Host.Prefab("TransitionCanvas");
-        Child<RawImage>(overlay, "RawImage");
-        var helper = new GameObject("TransitionHelper").AddComponent<TransitionHelper>();
-        helper.transitionPrefab = overlay;
-        Object.DontDestroyOnLoad(helper);
-        Object.DontDestroyOnLoad(SoundTests.PutAudioManager());
+        Scene.Kept();
         Host.Prefab("Dialogs/WinPageDialog").AddComponent<Dialog>();
         SceneManager.LoadScene("LevelList");
         var loaded = new List<string>();

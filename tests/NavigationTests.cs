@@ -1,30 +1,15 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 public class NavigationTests
 {
-    /// <summary>
-    /// What every scene holds for navigation: a kept TransitionHelper whose overlay prefab has a
-    /// "RawImage" child, and the AudioManager that plays the transition sound.
-    /// </summary>
-    static List<string> Scene(string start)
+    /// <summary>A fresh install started in the given scene with the kept objects; returns the scenes loaded after it.</summary>
+    static List<string> StartIn(string start)
     {
         Fresh.Install();
-        GameObject prefab = Host.Prefab("Transition");
-        var image = new GameObject("RawImage");
-        image.transform.SetParent(prefab.transform);
-        image.AddComponent<RawImage>();
-        var helper = new GameObject("TransitionHelper").AddComponent<TransitionHelper>();
-        helper.transitionPrefab = prefab;
-        Object.DontDestroyOnLoad(helper);
-        var audio = new GameObject("AudioManager").AddComponent<AudioManager>();
-        typeof(AudioManager).GetField("soundEffect", BindingFlags.Instance | BindingFlags.NonPublic)
-            .SetValue(audio, audio.gameObject.AddComponent<AudioSource>());
-        Object.DontDestroyOnLoad(audio);
+        Scene.Kept();
         SceneManager.LoadScene(start);
         var loaded = new List<string>();
         Host.SceneLoaded = loaded.Add;
@@ -40,7 +25,7 @@ public class NavigationTests
     [Fact]
     public void RoutesFadeThenLoadTheSceneTheyName()
     {
-        var loaded = Scene("Home");
+        var loaded = StartIn("Home");
         SceneNavigator.GotoLevelList(true, 7);
         Host.Run(0.2f);
         Assert.Empty(loaded);
@@ -66,7 +51,7 @@ public class NavigationTests
     [Fact]
     public void GotoLevelClampsAndGoBackFollowsTheMode()
     {
-        Scene("LevelList");
+        StartIn("LevelList");
         SceneNavigator.GotoLevel(GameRecord.MaxLevelCount, false);
         Assert.Equal("Level16", SceneManager.GetActiveScene().name);
         SceneNavigator.GotoLevel(GameRecord.MaxLevelCount + 1, false);
@@ -89,7 +74,7 @@ public class NavigationTests
     [Fact]
     public void NoRouteRunsWhileATransitionIsRunning()
     {
-        var loaded = Scene("Settings");
+        var loaded = StartIn("Settings");
         SceneNavigator.GoHome();
         Assert.NotNull(GameObject.Find("InternalTransitionObject"));
         int level = GameRecord.CurrentLevel;

@@ -137,10 +137,7 @@ public class ProgressTests
         Fresh.Install();
         var first = GameRecord.ChapterInfos[1];
         var next = GameRecord.ChapterInfos[2];
-        var transition = Host.Prefab("Transition");
-        new GameObject("RawImage").AddComponent<RawImage>().transform.SetParent(transition.transform);
-        new GameObject("TransitionHelper").AddComponent<TransitionHelper>().transitionPrefab = transition;
-        Wire(new GameObject("AudioManager").AddComponent<AudioManager>(), "soundEffect");
+        Scene.Kept();
         Wire(Host.Prefab("Dialogs/UnlockChapterDialog").AddComponent<UnlockChapterDialog>(),
             "dialogContainer", "okButton", "coinButton", "missingStarText", "coinText", "messageText");
         var shop = Wire(Host.Prefab("Dialogs/ShopDialog").AddComponent<ShopDialog>(), "dialogContainer", "scrollContent", "closeButton",

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Utils;
 using Xunit;
-using static SettingsTests;
+using static Scene;
 
 public class RemoveAdTests
 {
@@ -36,8 +36,7 @@ public class RemoveAdTests
     public void FreeFirstRewardGivesFiveMinutesWithoutAdsThatAreKept()
     {
         Fresh.Install();
-        var audio = new GameObject("AudioManager").AddComponent<AudioManager>();
-        Set(audio, "soundEffect", audio.gameObject.AddComponent<AudioSource>());
+        Scene.Kept();
         DialogPrefab();
         var dialog = (RemoveAdDialog)DialogUtil.ShowDialog("RemoveAdDialog");
         GameObject time = dialog.transform.Find("Time").gameObject;

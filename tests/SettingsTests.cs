@@ -1,31 +1,15 @@
 using System;
 using System.Globalization;
 using System.IO;
-using System.Reflection;
 using System.Text.Json;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
+using static Scene;
 
 public class SettingsTests
 {
-    internal static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        var go = new GameObject(name);
-        if (parent != null)
-        {
-            go.transform.SetParent(parent.transform);
-        }
-        return go.AddComponent<T>();
-    }
-
-    /// <summary>Fills a private [SerializeField] as the scene would.</summary>
-    internal static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
-    }
-
     static Switch NewSwitch(GameObject page, string name)
     {
         var s = Child<Switch>(page, name);
@@ -36,7 +20,7 @@ public class SettingsTests
     }
 
     /// <summary>The Settings scene's page, as the scene holds it.</summary>
-    static SettingsController Page(out Switch sound, out Text lang)
+    internal static SettingsController Page(out Switch sound, out Text lang)
     {
         var page = new GameObject("SettingsController").AddComponent<SettingsController>();
         Set(page, "versionText", Child<Text>(page.gameObject, "Version"));

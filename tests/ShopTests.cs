@@ -1,25 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Controllers;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Scene;
 
 public class ShopTests
 {
-    internal static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform);
-        return go.AddComponent<T>();
-    }
-
-    internal static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-    }
-
     /// <summary>The ShopDialog prefab with the parts its Show, cells and video reward use.</summary>
     internal static void PutShopDialog()
     {
@@ -48,7 +36,7 @@ public class ShopTests
 
     static List<ShopItem> OpenShop()
     {
-        SoundTests.PutAudioManager();
+        Scene.Kept();
         PutShopDialog();
         Host.Prefab("Dialogs/LoadingPanel").AddComponent<LoadingDialog>();
         ShopDialog.ShowDialog(true);

@@ -1,24 +1,13 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class SoundTests
 {
-    /// <summary>The scene's AudioManager with its effects source, as a scene holds it.</summary>
-    internal static AudioSource PutAudioManager()
-    {
-        var go = new GameObject("AudioManager");
-        AudioSource source = go.AddComponent<AudioSource>();
-        AudioManager manager = go.AddComponent<AudioManager>();
-        typeof(AudioManager).GetField("soundEffect", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(manager, source);
-        return source;
-    }
-
     [Fact]
     public void EffectsPlayOnlyWhileSoundIsOn()
     {
         Fresh.Install();
-        AudioSource source = PutAudioManager();
+        AudioSource source = Scene.Kept();
 
         GameOptions.Instance.IsSoundOn = false;
         SoundHelper.Button();

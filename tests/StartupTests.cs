@@ -1,4 +1,3 @@
-using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -8,15 +7,7 @@ public class StartupTests
     public void SplashLeadsHomeWithTheRecordBuiltFromTheConfig()
     {
         Fresh.Install();
-        Host.SceneLoaded = name =>
-        {
-            if (name == "Splash")
-            {
-                new GameObject("SplashController").AddComponent<SplashController>();
-            }
-        };
-        SceneManager.LoadScene("Splash");
-        Host.Frame();
+        Scene.Splash();
 
         Assert.Equal("Home", SceneManager.GetActiveScene().name);
         Assert.Equal(21, GameRecord.MaxLevelCount);

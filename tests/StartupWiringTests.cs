@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class StartupWiringTests
@@ -11,15 +10,7 @@ public class StartupWiringTests
         Fresh.Install();
         var slot = AppHintRewardAd.GetInk;
         slot.OnVideoLoaded = slot.OnVideoRewarded = slot.OnVideoClosed = null;
-        Host.SceneLoaded = name =>
-        {
-            if (name == "Splash")
-            {
-                new GameObject("SplashController").AddComponent<SplashController>();
-            }
-        };
-        SceneManager.LoadScene("Splash");
-        Host.Frame();
+        Scene.Splash();
 
         AppEvent loaded = null, closed = null;
         AppEvent<string> rewarded = null;
