@@ -1,9 +1,8 @@
 using System.IO;
 using System.Runtime.Serialization;
-using UnityEngine;
 
 /// <summary>
-/// Keeps one [Serializable] object in a file under Application.persistentDataPath. The file name
+/// Keeps one [Serializable] object in a file under PlatformUtils.GetCachedPath(). The file name
 /// starts with "/" and is appended to the folder as is.
 /// </summary>
 public static class CacheUtil<T> where T : class
@@ -13,7 +12,7 @@ public static class CacheUtil<T> where T : class
     /// </summary>
     public static T Load(string fileName)
     {
-        string path = Application.persistentDataPath + fileName;
+        string path = PlatformUtils.GetCachedPath() + fileName;
         if (!File.Exists(path))
         {
             return null;
@@ -26,7 +25,7 @@ public static class CacheUtil<T> where T : class
 
     public static void Save(T obj, string fileName)
     {
-        using (FileStream stream = File.Create(Application.persistentDataPath + fileName))
+        using (FileStream stream = File.Create(PlatformUtils.GetCachedPath() + fileName))
         {
             new DataContractSerializer(typeof(T)).WriteObject(stream, obj);
         }
