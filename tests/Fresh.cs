@@ -100,6 +100,30 @@ public static class Scene
         return source;
     }
 
+    /// <summary>The Home scene's page with the parts its Start touches; the coin Text holds its CoinSetter.</summary>
+    public static HomeController Home()
+    {
+        CPlayerPrefs.SetFirstTimePlay(false);
+        var canvas = new GameObject("Canvas");
+        var home = Child<HomeController>(canvas, "HomeController");
+        foreach (var part in new[] { "tapToStartText", "challengeInfoText" })
+        {
+            Set(home, part, Child<Text>(canvas, part));
+        }
+        foreach (var part in new[] { "challengeButton", "shopButton", "removeAdButton" })
+        {
+            Set(home, part, Child<Button>(canvas, part));
+        }
+        foreach (var part in new[] { "badge", "challengeIcon" })
+        {
+            Set(home, part, Child<Image>(canvas, part));
+        }
+        var coins = Child<Text>(canvas, "CoinText");
+        coins.gameObject.AddComponent<CoinSetter>();
+        Set(home, "cointText", coins);
+        return home;
+    }
+
     /// <summary>Loads the Splash scene, which holds the SplashController, and runs its first frame.</summary>
     public static void Splash()
     {
