@@ -124,6 +124,79 @@ public static class Scene
         return home;
     }
 
+    static GameObject Node(GameObject parent, string name)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform);
+        return go;
+    }
+
+    /// <summary>A Level&lt;realId&gt; scene as the editor lays it out, only the parts GameController's Start and win/loss touch.</summary>
+    public static void Level()
+    {
+        var cam = new GameObject("Main Camera") { tag = "MainCamera" };
+        cam.AddComponent<Camera>();
+        var ui = new GameObject("LevelUI");
+        ui.AddComponent<Canvas>();
+        ui.AddComponent<CanvasScaler>();
+        var nav = Child<RectTransform>(ui, "NavBar").gameObject;
+        foreach (var name in new[] { "RestartButton", "BackButton", "PauseButton", "InkButton", "RecordOffButton", "RecordButton", "EraserButton" })
+        {
+            Child<Button>(nav, name);
+        }
+        Child<Text>(GameObject.Find("LevelUI/NavBar/InkButton"), "InkText");
+        Child<Button>(Node(nav, "FreeButtonContainer"), "FreeButton");
+        foreach (var name in new[] { "FreeCoinGuideMaskImage", "EraserGuideMaskImage", "HintGuideMaskImage", "ShopGuideMaskImage", "NoCoinsRemind" })
+        {
+            Child<Image>(Child<Image>(nav, name).gameObject, "WhiteBg");
+        }
+        var stars = Child<StarProgress>(nav, "StarProgress");
+        Set(stars, "bar", Child<Image>(stars.gameObject, "Bar"));
+        Set(stars, "twoStarMark", Child<Image>(stars.gameObject, "TwoStar"));
+        Set(stars, "threeStarMark", Child<Image>(stars.gameObject, "ThreeStar"));
+        var hint = Child<Button>(nav, "HintButton").gameObject;
+        var anim = hint.AddComponent<HintButtonAnim>();
+        Set(anim, "hintButton", hint.GetComponent<RectTransform>());
+        Set(anim, "flashShadow", Child<Image>(hint, "FlashShadow").gameObject);
+        Child<Image>(Node(hint, "HintImage"), "Image");
+        Child<Image>(hint, "LightBg");
+        var floatHint = Child<FloatHintAnim>(nav, "FloatHintContainer");
+        Set(floatHint, "clickArea", Child<Button>(floatHint.gameObject, "ClickArea"));
+        Child<Text>(nav, "CoinText").gameObject.AddComponent<Button>();
+        Child<Button>(ui, "SkipButton");
+        var progress = Child<LevelProgressSetter>(ui, "LevelProgress");
+        Set(progress, "progressImage", Child<Image>(progress.gameObject, "Bar"));
+        Set(progress, "progressText", Child<Text>(progress.gameObject, "Text"));
+        Child<Text>(Child<Text>(ui, "LevelInfo").gameObject, "LevelText");
+
+        new GameObject("Painter").AddComponent<PhysicsLinePainter>();
+        var level = new GameObject("Level");
+        var ball = Child<Ball>(level, "Ball");
+        ball.tag = "Player";
+        Child<BoxCollider2D>(level, "Target").tag = "Finish";
+        var controller = new GameObject("GameController").AddComponent<GameController>();
+        controller.ballRigidbody = ball.gameObject.AddComponent<Rigidbody2D>();
+        controller.ballCollider = ball.gameObject.AddComponent<CircleCollider2D>();
+    }
+
+    /// <summary>A fresh install with the kept objects, in the LevelList scene; every Level scene is built on load. Returns the scenes loaded.</summary>
+    public static List<string> Levels()
+    {
+        Fresh.Install();
+        Scene.Kept();
+        SceneManager.LoadScene("LevelList");
+        var loaded = new List<string>();
+        Host.SceneLoaded = name =>
+        {
+            loaded.Add(name);
+            if (name.StartsWith("Level") && name != "LevelList")
+            {
+                Scene.Level();
+            }
+        };
+        return loaded;
+    }
+
     /// <summary>Loads the Splash scene, which holds the SplashController, and runs its first frame.</summary>
     public static void Splash()
     {
