@@ -1,6 +1,7 @@
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class ChallengeTests
@@ -151,5 +152,50 @@ public class ChallengeTests
         SceneNavigator.StartChallenge(1, false);
         Assert.Equal(n + 1, Ch.currentLevelOrder);
         Assert.Equal("Level" + cfg.levels[n], SceneManager.GetActiveScene().name);
+    }
+
+    /// <summary>Loses the challenge level being played and waits for what follows the loss.</summary>
+    static GameObject Lose()
+    {
+        GameController.Instance.GameOver(false);
+        Host.Run(1.1f);
+        return GameObject.Find("ChallengeContinueDialog(Clone)");
+    }
+
+    [Fact]
+    public void LosingAfterTheChaptersFirstLevelOffersAContinueThatARewardedVideoPaysFor()
+    {
+        var loaded = Scene.Levels();
+        Scene.Dialog<ChallengeContinueDialog>("ChallengeContinueDialog");
+        Scene.Dialog<ChallengeClearDialog>("ChallengeClearDialog");
+        VideoController.Instance.Setup();
+        ChallengeConfig cfg = Ch.GetChallengeConfig(1);
+        SceneNavigator.StartChallenge(1, false);
+        Ch.Win();
+        SceneNavigator.GotoChallenge(false);
+        Host.Run(1f);
+
+        var offer = Lose().GetComponent<ChallengeContinueDialog>();
+        Assert.Equal(cfg.maxReviveCountPerChapter.ToString(), offer.transform.Find("leftCountText").GetComponent<Text>().text);
+        offer.OnVideoButtonClicked();
+        Assert.True(Dialog.TryCloseDialog());
+        Host.Run(1f);
+        Assert.NotNull(GameObject.Find("ChallengeContinueDialog(Clone)"));
+        Assert.Equal(cfg.maxReviveCountPerChapter, Ch.GetLeftContinueCount());
+        Assert.Equal(new[] { "Level" + cfg.levels[0], "Level" + cfg.levels[1] }, loaded);
+
+        // The ad service rewards the video, then closes it.
+        AppHintRewardAd.ChallengeContinue.OnVideoRewarded();
+        AppHintRewardAd.ChallengeContinue.OnVideoClosed();
+        Host.Run(1f);
+        Assert.Equal(cfg.maxReviveCountPerChapter - 1, Ch.GetLeftContinueCount());
+        Assert.Equal(new[] { "Level" + cfg.levels[0], "Level" + cfg.levels[1], "Level" + cfg.levels[1] }, loaded);
+        Assert.Equal(0, SceneNavigator.mChallengeRebornIndex);
+        Assert.Null(GameObject.Find("ChallengeContinueDialog(Clone)"));
+
+        Lose().GetComponent<ChallengeContinueDialog>().OnGiveUpClicked();
+        Host.Frame();
+        Assert.Null(GameObject.Find("ChallengeContinueDialog(Clone)"));
+        Assert.NotNull(GameObject.Find("ChallengeClearDialog(Clone)"));
     }
 }

@@ -177,6 +177,60 @@ public static class Scene
         var controller = new GameObject("GameController").AddComponent<GameController>();
         controller.ballRigidbody = ball.gameObject.AddComponent<Rigidbody2D>();
         controller.ballCollider = ball.gameObject.AddComponent<CircleCollider2D>();
+        // A challenge level's nav bar shows its title and progress; the level holds the portal the
+        // ball comes in through, and a reborn point above the ball.
+        Child<Text>(nav, "ChallengeTitle");
+        var challengeProgress = Node(nav, "ChallengeProgress");
+        for (int i = 1; i <= 5; i++)
+        {
+            Child<Image>(challengeProgress, "Level" + i);
+        }
+        if (SceneNavigator.mIsChallenge)
+        {
+            Child<Portal>(level, "Portal");
+            var reborn = Node(level, "RebornPoint");
+            reborn.transform.position = new Vector3(0, 5, 0);
+            controller.ChallengeRebornPointGroup = new[] { reborn };
+        }
+    }
+
+    /// <summary>
+    /// A dialog prefab at Resources/Dialogs/&lt;name&gt; as the editor lays it out: the dialog class,
+    /// and a child of the right type, named after the field, for each of its serialized parts.
+    /// </summary>
+    public static T Dialog<T>(string name) where T : global::Dialog
+    {
+        var prefab = Host.Prefab("Dialogs/" + name);
+        var dialog = prefab.AddComponent<T>();
+        foreach (var field in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+        {
+            bool serialized = field.IsPublic || field.IsDefined(typeof(SerializeField));
+            if (serialized && (field.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(field.FieldType)))
+            {
+                var part = new GameObject(field.Name);
+                part.transform.SetParent(prefab.transform);
+                field.SetValue(dialog, field.FieldType == typeof(GameObject) ? part : part.AddComponent(field.FieldType));
+            }
+        }
+        return dialog;
+    }
+
+    /// <summary>The win page prefab: its level text and its StarArea with three full stars, an empty sprite and a particle each.</summary>
+    public static void WinPage()
+    {
+        var prefab = Host.Prefab("Dialogs/WinPageDialog");
+        var page = prefab.AddComponent<WinPageDialog>();
+        Set(page, "levelText", Child<Text>(prefab, "LevelText"));
+        var area = Child<StarArea>(prefab, "StarArea");
+        Set(page, "starArea", area);
+        Set(area, "emptySprite", Resources.Load<Sprite>("Images/ic_star_empty"));
+        for (int i = 1; i <= 3; i++)
+        {
+            var star = Child<Image>(area.gameObject, "Star" + i);
+            star.sprite = Resources.Load<Sprite>("Images/ic_star");
+            Set(area, "star" + i, star);
+            Set(area, "starParticle" + i, Child<ParticleSystem>(star.gameObject, "Particle"));
+        }
     }
 
     /// <summary>A fresh install with the kept objects, in the LevelList scene; every Level scene is built on load. Returns the scenes loaded.</summary>

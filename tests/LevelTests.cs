@@ -14,11 +14,55 @@ public class LevelTests
         return GameObject.Find(path).GetComponent<Text>().text;
     }
 
+    static Image Star(int i)
+    {
+        return GameObject.Find("WinPageDialog(Clone)/StarArea/Star" + i).GetComponent<Image>();
+    }
+
+    /// <summary>Wins the level being played with three stars and waits for the win page.</summary>
+    static WinPageDialog WinWithThreeStars()
+    {
+        GameController.Instance.OnInkConsumed(GameRecord.GetLevelInfo(GameRecord.CurrentLevel).ThreeStarInk);
+        GameObject.Find("Level/Ball").SendMessage("OnTriggerEnter2D", GameObject.Find("Level/Target").GetComponent<Collider2D>());
+        Host.Run(1.3f);
+        return GameObject.Find("WinPageDialog(Clone)").GetComponent<WinPageDialog>();
+    }
+
+    [Fact]
+    public void WinPageShowsTheStarsAndReplaysOrGoesOnToTheNextLevel()
+    {
+        var loaded = Scene.Levels();
+        Scene.WinPage();
+        SceneNavigator.GotoLevel(12);
+        Host.Run(1f);
+
+        WinPageDialog page = WinWithThreeStars();
+        Assert.Equal("Level 7", Text("WinPageDialog(Clone)/LevelText"));
+        Host.Run(1f);
+        for (int i = 1; i <= 3; i++)
+        {
+            Assert.Equal("ic_star", Star(i).sprite.name);
+            Assert.Equal(1f, Star(i).color.a);
+        }
+        Assert.True(Dialog.TryCloseDialog());
+        Assert.NotNull(GameObject.Find("WinPageDialog(Clone)"));
+
+        page.OnReplayClicked();
+        Host.Run(1f);
+        Assert.Equal(new[] { "Level7", "Level7" }, loaded);
+        Assert.Null(GameObject.Find("WinPageDialog(Clone)"));
+
+        WinWithThreeStars().OnNextClicked();
+        Host.Run(1f);
+        Assert.Equal(new[] { "Level7", "Level7", "Level8" }, loaded);
+        Assert.Equal(13, GameRecord.CurrentLevel);
+    }
+
     [Fact]
     public void WinScoresStarsByInkAndSavesProgressLossRestartsAndRecordsNothing()
     {
         var loaded = Scene.Levels();
-        Host.Prefab("Dialogs/WinPageDialog").AddComponent<Dialog>();
+        Scene.WinPage();
         SceneNavigator.GotoLevel(1);
         Host.Run(1f);
         Assert.Equal("1/5", Text("LevelUI/LevelProgress/Text"));
@@ -54,6 +98,8 @@ public class LevelTests
         Assert.Null(GameObject.Find("WinPageDialog(Clone)"));
         Host.Run(0.2f);
         Assert.NotNull(GameObject.Find("WinPageDialog(Clone)"));
+        Assert.Equal("ic_star", Star(2).sprite.name);
+        Assert.Equal("ic_star_empty", Star(3).sprite.name);
         Assert.Null(GameObject.Find("NewMoreSolutionDialog(Clone)"));
         Assert.False(File.Exists(Utils.ImageUtil.GetVideoFilePath()));
 
@@ -72,5 +118,28 @@ public class LevelTests
         Assert.Equal(2, GameRecord.StarInfo.GetLevelStar(12));
         Assert.Equal(0, GameRecord.StarInfo.GetLevelStar(13));
         Assert.Equal(12, GameRecord.MaxPassedLevel);
+    }
+
+    [Fact]
+    public void FreeCoinsVideoRewardedAndClosedOpensTheCollectDialogThatPaysOnce()
+    {
+        Scene.Levels();
+        Scene.Dialog<CollectVideoFreeCoinsDialog>("CollectVideoFreeCoinsDialog");
+        VideoController.Instance.Setup();
+        SceneNavigator.GotoLevel(12);
+        Host.Run(1f);
+        int coins = GameRecord.CoinsVolume;
+
+        // The ad service closes a video that was not watched to the end, then one that was.
+        AppHintRewardAd.PlayingFreeCoins.OnVideoClosed();
+        Assert.Null(GameObject.Find("CollectVideoFreeCoinsDialog(Clone)"));
+        AppHintRewardAd.PlayingFreeCoins.OnVideoRewarded();
+        AppHintRewardAd.PlayingFreeCoins.OnVideoClosed();
+        Assert.Equal("+200", Text("CollectVideoFreeCoinsDialog(Clone)/coinsText"));
+
+        GameObject.Find("CollectVideoFreeCoinsDialog(Clone)").GetComponent<CollectVideoFreeCoinsDialog>().OnCollectClicked();
+        Host.Run(1f);
+        Assert.Null(GameObject.Find("CollectVideoFreeCoinsDialog(Clone)"));
+        Assert.Equal(coins + 200, GameRecord.CoinsVolume);
     }
 }
