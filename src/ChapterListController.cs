@@ -55,6 +55,7 @@ public class ChapterListController : BasePageController
 
         SlideIn ();
         CoinSetter.isPositionRight = true;
+        ShowWelcomDialog();
     }
 
 	private void ShowWelcomDialog()

@@ -235,6 +235,11 @@ public class HomeController : BasePageController
         DialogUtil.ShowDialog("RemoveAdDialog");
     }
 
+    public void OnLuckySpinClicked()
+    {
+        DialogUtil.ShowDialog("SpinRewardDialog");
+    }
+
     public void OnInkButtonClicked()
     {
         ShopDialog.ShowDialog(true);

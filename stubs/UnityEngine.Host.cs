@@ -108,7 +108,7 @@ namespace UnityEngine
             return go;
         }
 
-        /// <summary>Destroys every object and starts over: time, tweens, prefabs, the scene hook, PlayerPrefs read again.</summary>
+        /// <summary>Destroys every object and starts over: time, input, tweens, prefabs, the scene hook, PlayerPrefs read again.</summary>
         public static void Reset()
         {
             foreach (GameObject go in objects.ToArray())
@@ -126,6 +126,7 @@ namespace UnityEngine
             SceneManagement.SceneManager.active = default;
             frame = 0;
             Input.down.Clear();
+            Input.SimulateMouse(Vector3.zero, false);
             DG.Tweening.DOTween.KillAll();
             Time.Reset();
             PlayerPrefs.prefs = null;

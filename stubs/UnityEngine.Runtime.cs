@@ -59,20 +59,29 @@ namespace UnityEngine
         public TouchPhase phase { get; }
     }
 
-    /// <summary>No device here: no touches, no mouse; keys only through SimulateKeyDown.</summary>
+    /// <summary>No device here: no touches; keys only through SimulateKeyDown, the mouse only through SimulateMouse.</summary>
     public static class Input
     {
         internal static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
+        internal static Vector3 mouse;
+        internal static bool leftButton;
 
         public static bool multiTouchEnabled { get; set; }
         public static int touchCount { get { return 0; } }
         public static Touch[] touches { get { return new Touch[0]; } }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
-        public static bool GetMouseButton(int button) { return false; }
+        public static Vector3 mousePosition { get { return mouse; } }
+        public static bool GetMouseButton(int button) { return button == 0 && leftButton; }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 
         /// <summary>Stand-in only: the key reads as pressed down until the end of the next frame.</summary>
         public static void SimulateKeyDown(KeyCode key) { down.Add(key); }
+
+        /// <summary>Stand-in only: the mouse is at screenPosition (pixels) with its left button held or not until the host sets it again.</summary>
+        public static void SimulateMouse(Vector3 screenPosition, bool pressed)
+        {
+            mouse = screenPosition;
+            leftButton = pressed;
+        }
     }
 
     public static class Debug
