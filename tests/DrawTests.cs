@@ -13,11 +13,7 @@ public class DrawTests
         Host.Prefab("Prefabs/Powder/PowderParticleSystem").AddComponent<ParticleSystem>();
         SceneNavigator.GotoLevel(12);
         Host.Run(1f);
-        // As under any canvas in the editor, the float hint container is laid out by a RectTransform.
-        GameObject.Find("LevelUI/NavBar/FloatHintContainer").AddComponent<RectTransform>();
-        // The level holds the ball without gravity until the first line.
         Rigidbody2D ball = GameController.Instance.ballRigidbody;
-        ball.gravityScale = 0;
         var bar = GameObject.Find("LevelUI/NavBar/StarProgress/Bar").GetComponent<Image>();
         Assert.Equal(1f, bar.fillAmount);
 

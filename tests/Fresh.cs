@@ -161,6 +161,7 @@ public static class Scene
         Child<Image>(Node(hint, "HintImage"), "Image");
         Child<Image>(hint, "LightBg");
         var floatHint = Child<FloatHintAnim>(nav, "FloatHintContainer");
+        floatHint.gameObject.AddComponent<RectTransform>();
         Set(floatHint, "clickArea", Child<Button>(floatHint.gameObject, "ClickArea"));
         Child<Text>(nav, "CoinText").gameObject.AddComponent<Button>();
         Child<Button>(ui, "SkipButton");
@@ -175,7 +176,9 @@ public static class Scene
         ball.tag = "Player";
         Child<BoxCollider2D>(level, "Target").tag = "Finish";
         var controller = new GameObject("GameController").AddComponent<GameController>();
+        // The ball hangs without gravity until the first line wakes it.
         controller.ballRigidbody = ball.gameObject.AddComponent<Rigidbody2D>();
+        controller.ballRigidbody.gravityScale = 0;
         controller.ballCollider = ball.gameObject.AddComponent<CircleCollider2D>();
         // A challenge level's nav bar shows its title and progress; the level holds the portal the
         // ball comes in through, and a reborn point above the ball.
