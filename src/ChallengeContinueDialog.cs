@@ -37,11 +37,8 @@ public class ChallengeContinueDialog : Dialog
 
     private void OnDestroy()
     {
-        if (videoEvent != null)
-        {
-            Reg.EventDispatcher.RemoveEventListener<AppEvent<string>>(videoEvent + "Rewarded", OnVideoRewarded);
-            Reg.EventDispatcher.RemoveEventListener<AppEvent>(videoEvent + "Closed", OnVideoClosed);
-        }
+        Reg.EventDispatcher.RemoveEventListener<AppEvent<string>>(videoEvent + "Rewarded", OnVideoRewarded);
+        Reg.EventDispatcher.RemoveEventListener<AppEvent>(videoEvent + "Closed", OnVideoClosed);
     }
 
     public override bool Closable()
