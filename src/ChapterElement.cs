@@ -132,9 +132,9 @@ public class ChapterElement : MonoBehaviour
         }
         else
         {
-            // Unlike the other branches, this one does not reactivate the image object.
             if (File.Exists(path))
             {
+                screenshotImage.gameObject.SetActive(true);
                 Texture2D newTexture = Utils.ImageUtil.LoadImageFromFile(path);
                 screenshotImage.texture = newTexture;
                 LevelImageCache.Instance.CacheImage(path, newTexture);

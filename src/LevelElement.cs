@@ -135,6 +135,7 @@ public class LevelElement : MonoBehaviour
         {
             if (File.Exists(path))
             {
+                screenshotImage.gameObject.SetActive(true);
                 Texture2D newTexture = Utils.ImageUtil.LoadImageFromFile(path);
                 screenshotImage.texture = newTexture;
                 LevelImageCache.Instance.CacheImage(path, newTexture);
