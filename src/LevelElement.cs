@@ -58,12 +58,17 @@ public class LevelElement : MonoBehaviour
         star1.sprite = star > 0 ? starFill : starEmpty;
         star2.sprite = star > 1 ? starFill : starEmpty;
         star3.sprite = star > 2 ? starFill : starEmpty;
-        // Once hidden, stars are never reactivated here, so a reused element keeps them hidden.
         if (SceneNavigator.mIsChallenge || chapterInfo.IsTutorial)
         {
             star1.gameObject.SetActive(false);
             star2.gameObject.SetActive(false);
             star3.gameObject.SetActive(false);
+        }
+        else
+        {
+            star1.gameObject.SetActive(true);
+            star2.gameObject.SetActive(true);
+            star3.gameObject.SetActive(true);
         }
 
         setScreenshotImg();
