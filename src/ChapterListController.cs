@@ -176,7 +176,7 @@ public class ChapterListController : BasePageController
         {
             RecycleCell(i);
         }
-        for (int i = newMaxCellIndex; i >= minCellIndex && i < maxCellIndex; i++)
+        for (int i = Mathf.Max(newMaxCellIndex, minCellIndex); i < maxCellIndex; i++)
         {
             RecycleCell(i);
         }

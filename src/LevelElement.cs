@@ -38,7 +38,7 @@ public class LevelElement : MonoBehaviour
         info = levelCellInfo;
         ChapterInfo chapterInfo = GameRecord.GetChapterByLevel(info.Level);
         levelText.text = GameRecord.GetDisplayLevel(levelCellInfo.Level).ToString();
-        passedImage.SetActive(false);
+        passedImage.SetActive(info.IsPassed);
         lockedImage.SetActive(info.IsLocked);
 
         int star = info.Star;

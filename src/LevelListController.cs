@@ -367,7 +367,7 @@ public class LevelListController : BasePageController
         }
 
         // recycle cells outside lastCellIndex
-        for (var i = lastCellIndex; i >= minCellIndex && i < maxCellIndex; i++)
+        for (var i = Mathf.Max(lastCellIndex, minCellIndex); i < maxCellIndex; i++)
         {
             RecycleCell(i);
         }

@@ -177,6 +177,31 @@ public class ProgressTests
         Assert.Equal(next.startLevel, GameRecord.CurrentLevel);
     }
 
+    [Fact]
+    public void TheLevelListMarksPassedLevelsAndRecyclesItsCellsOnAFastScrollUp()
+    {
+        Fresh.Install();
+        Scene.Kept();
+        Finish(6, 2);
+        Finish(7, 3);
+        LevelListController page = null;
+        Host.SceneLoaded = name => page = LevelList();
+        SceneNavigator.GotoLevelList(true, 6, false);
+        Host.Run(0.1f);
+        var cells = UnityEngine.Object.FindObjectsOfType<LevelElementContainer>();
+        Assert.True(cells[0].Element.passedImage.activeSelf);
+
+        // A fling from the last row to the top: the rows shown before and after do not meet.
+        page.scrollRect.content.anchoredPosition = new Vector2(0, 2448);
+        page.OnValueChanged(Vector2.zero);
+        Assert.False(cells[6].Element.passedImage.activeSelf);
+        page.scrollRect.content.anchoredPosition = Vector2.zero;
+        page.OnValueChanged(Vector2.zero);
+        Assert.Null(cells[6].Element);
+        Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<LevelElement>().Length);
+        Assert.True(cells[1].Element.passedImage.activeSelf);
+    }
+
     // Coins
 
     [Fact]
@@ -206,6 +231,38 @@ public class ProgressTests
     {
         var context = new UnlockChapterDialogContext(chapter, chapter.UnlockNextChapterStarNum - chapter.Star, true);
         return (UnlockChapterDialog)DialogUtil.ShowDialogWithContext("UnlockChapterDialog", context);
+    }
+
+    /// <summary>
+    /// The LevelList scene's page as the editor lays it out: a scroll view 600 high whose content
+    /// holds a two-column grid of cells 400 wide, 40 apart (Start makes rows 762 high on the
+    /// 1080x1920 screen), and the container and element prefabs.
+    /// </summary>
+    static LevelListController LevelList()
+    {
+        var canvas = new GameObject("Canvas");
+        var page = Wire(Scene.Child<LevelListController>(canvas, "LevelList"), "titleText", "normalChapterText",
+            "nextChapterButton", "nextChapterText", "chapterTitle", "starProgress", "levelProgress");
+        page.progressGroup = Scene.Child<RectTransform>(canvas, "ProgressGroup").gameObject;
+        page.chapterTitleBg = Scene.Child<RectTransform>(canvas, "ChapterTitleBg").gameObject;
+        page.comingSoonPrefab = Host.Prefab("Prefabs/ComingSoon");
+        page.scrollRect = Scene.Child<ScrollRect>(canvas, "Scroll View");
+        page.scrollRect.viewport = Scene.Child<RectTransform>(page.scrollRect.gameObject, "Viewport");
+        page.scrollRect.viewport.sizeDelta = new Vector2(1000, 600);
+        page.gridLayoutGroup = Scene.Child<GridLayoutGroup>(page.scrollRect.viewport.gameObject, "Content");
+        page.gridLayoutGroup.cellSize = new Vector2(400, 0);
+        page.gridLayoutGroup.spacing = new Vector2(0, 40);
+        page.scrollRect.content = (RectTransform)page.gridLayoutGroup.transform;
+        page.scrollContent = page.gridLayoutGroup.transform;
+        page.containerPrefab = Host.Prefab("Prefabs/LevelElementContainer").AddComponent<LevelElementContainer>();
+        var element = page.levelElementPrefab = Host.Prefab("Prefabs/LevelElement").AddComponent<LevelElement>();
+        element.gameObject.AddComponent<RectTransform>();
+        Wire(element, "levelText", "screenshotImage", "gameCenter", "star1", "star2", "star3");
+        element.passedImage = Scene.Child<Image>(element.gameObject, "PassedImage").gameObject;
+        element.lockedImage = Scene.Child<Image>(element.gameObject, "LockedImage").gameObject;
+        element.starFill = Resources.Load<Sprite>("Images/ic_star");
+        element.starEmpty = Resources.Load<Sprite>("Images/ic_star_empty");
+        return page;
     }
 
     /// <summary>Gives the named serialized fields child objects of their type, as a prefab would.</summary>
