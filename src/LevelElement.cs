@@ -38,7 +38,7 @@ public class LevelElement : MonoBehaviour
         info = levelCellInfo;
         ChapterInfo chapterInfo = GameRecord.GetChapterByLevel(info.Level);
         levelText.text = GameRecord.GetDisplayLevel(levelCellInfo.Level).ToString();
-        passedImage.SetActive(false);
+        passedImage.SetActive(info.IsPassed);
         lockedImage.SetActive(info.IsLocked);
 
         int star = info.Star;
@@ -58,12 +58,17 @@ public class LevelElement : MonoBehaviour
         star1.sprite = star > 0 ? starFill : starEmpty;
         star2.sprite = star > 1 ? starFill : starEmpty;
         star3.sprite = star > 2 ? starFill : starEmpty;
-        // Once hidden, stars are never reactivated here, so a reused element keeps them hidden.
         if (SceneNavigator.mIsChallenge || chapterInfo.IsTutorial)
         {
             star1.gameObject.SetActive(false);
             star2.gameObject.SetActive(false);
             star3.gameObject.SetActive(false);
+        }
+        else
+        {
+            star1.gameObject.SetActive(true);
+            star2.gameObject.SetActive(true);
+            star3.gameObject.SetActive(true);
         }
 
         setScreenshotImg();
@@ -135,6 +140,7 @@ public class LevelElement : MonoBehaviour
         {
             if (File.Exists(path))
             {
+                screenshotImage.gameObject.SetActive(true);
                 Texture2D newTexture = Utils.ImageUtil.LoadImageFromFile(path);
                 screenshotImage.texture = newTexture;
                 LevelImageCache.Instance.CacheImage(path, newTexture);
