@@ -56,19 +56,20 @@ public class FloatHintAnim : MonoBehaviour
             else
             {
                 countDownImage.fillAmount = 0;
-                // countDownActive stays true, but HideAnim destroys this object, so this branch
-                // does not repeat indefinitely.
+                // Ends the countdown so the hide runs once, even while a pause holds the fade.
+                countDownActive = false;
                 StopAnim();
             }
         }
     }
 
     /// <summary>
-    /// Kills the flight or heartbeat tweens before fading out; the object is destroyed when the
-    /// fade ends.
+    /// Kills the flight or heartbeat tweens and drops the click callback before fading out; the
+    /// object is destroyed when the fade ends.
     /// </summary>
     public void StopAnim()
     {
+        clickCallback = null;
         if (sequence != null)
         {
             sequence.Kill();

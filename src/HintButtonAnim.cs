@@ -42,7 +42,7 @@ public class HintButtonAnim : MonoBehaviour
         // Places the button above its rest position so it can slide down to Y -205 in 0.4 s.
         hintButton.anchoredPosition = new Vector2(hintButton.anchoredPosition.x, hintButton.sizeDelta.y + 800);
 
-        DOTween.Sequence()
+        seq = DOTween.Sequence()
             .Append(hintButton.DOAnchorPosY(-205f, 0.4f))
             .AppendInterval(0.5f)
             .OnComplete(() =>
@@ -52,6 +52,7 @@ public class HintButtonAnim : MonoBehaviour
                 Sequence moveToStartPointSeq = null;
                 if (isAddBulbShineAndShakeAnim)
                 {
+                    flashShadow.SetActive(true);
                     flashShadowSeq = DOTween.Sequence();
                     // Each step overshoots less and runs shorter, a damped bounce settling at
                     // scale 1.

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 using Utils;
 using Xunit;
 
@@ -115,5 +116,70 @@ public class HintStrategyTests
         Assert.False(UserStrategy.ShouldShowHintHand(7));
         PlayerPrefs.SetInt("us_show_hint_guide_time", TimeUtil.GetCurentUnixTimeStamp() - 5 * 60);
         Assert.True(UserStrategy.ShouldShowHintHand(7));
+    }
+
+    /// <summary>The level's float hint as the editor lays it out: its images, texts, click area, particle and target.</summary>
+    static FloatHintAnim FloatHint()
+    {
+        var hint = Scene.Child<FloatHintAnim>(null, "FloatHintContainer");
+        foreach (var part in new[] { "countDownImage", "innerImage", "lightBgImage", "hintImage", "coinImage" })
+        {
+            Scene.Set(hint, part, Scene.Child<Image>(hint.gameObject, part));
+        }
+        Scene.Set(hint, "text", Scene.Child<Text>(hint.gameObject, "Text"));
+        Scene.Set(hint, "cointText", Scene.Child<Text>(hint.gameObject, "CoinText"));
+        Scene.Set(hint, "container", Scene.Child<RectTransform>(hint.gameObject, "Container").gameObject);
+        Scene.Set(hint, "target", Scene.Child<RectTransform>(null, "HintButton"));
+        Scene.Set(hint, "clickArea", Scene.Child<Button>(hint.gameObject, "ClickArea"));
+        Scene.Set(hint, "particle", Scene.Child<Transform>(hint.gameObject, "Particle").gameObject);
+        Host.Frame();
+        return hint;
+    }
+
+    [Fact]
+    public void FloatHintCallsBackOnceAndHidesOnceWhenItsCountdownEndsInAPause()
+    {
+        Fresh.Install();
+        var hint = FloatHint();
+        int clicks = 0;
+        hint.StartAnim(false);
+        hint.RegisterClickListener(() => clicks++);
+        Host.Run(2f);
+        var click = GameObject.Find("FloatHintContainer/ClickArea").GetComponent<Button>().onClick;
+        click.Invoke();
+        Host.Run(0.1f);
+        click.Invoke();
+        Assert.Equal(1, clicks);
+        Host.Run(0.5f);
+        Assert.Null(GameObject.Find("FloatHintContainer"));
+
+        hint = FloatHint();
+        hint.StartAnim(true);
+        Host.Run(2f);
+        // Paused when the countdown ends: the one fade-out waits and no other is started.
+        Time.timeScale = 0;
+        Host.Run(7f);
+        Assert.Equal(1, DG.Tweening.DOTween.KillAll());
+    }
+
+    [Fact]
+    public void HintButtonStoppedDuringItsDropStartsNoLoop()
+    {
+        Fresh.Install();
+        var button = Scene.Child<RectTransform>(null, "HintButton");
+        var anim = button.gameObject.AddComponent<HintButtonAnim>();
+        Scene.Set(anim, "hintButton", button);
+        Scene.Set(anim, "flashShadow", Scene.Child<Image>(button.gameObject, "FlashShadow").gameObject);
+        var light = Scene.Child<Image>(button.gameObject, "LightBg");
+        light.gameObject.SetActive(false);
+        Scene.Set(anim, "hintButtonLightBg", light);
+        Scene.Set(anim, "hintImage", Scene.Child<Image>(button.gameObject, "HintImage"));
+        Host.Frame();
+
+        anim.StartAnim(true);
+        Host.Run(0.5f);
+        anim.StopAnim();
+        Host.Run(2f);
+        Assert.False(light.gameObject.activeSelf);
     }
 }
