@@ -76,14 +76,14 @@ public class StarArea : MonoBehaviour
         var moveDis3 = new Vector2(140, 0);
 
         star1.rectTransform.anchoredPosition += moveDis1;
-        StarEnterAnimatoin(star1, targetScale1, moveDis1, 0.25f, starParticle1);
+        StarEnterAnimatoin(star1, targetScale1, moveDis1, 0.25f, starParticle1, starCount > 1 ? null : animCompleteCallBack);
 
         if (starCount > 1)
         {
             UnityUtil.SetAlpha(star2, 0);
             star2.transform.localScale = targetScale2 * t;
             star2.rectTransform.anchoredPosition += moveDis2;
-            StarEnterAnimatoin(star2, targetScale2, moveDis2, 0.45f, starParticle2);
+            StarEnterAnimatoin(star2, targetScale2, moveDis2, 0.45f, starParticle2, starCount > 2 ? null : animCompleteCallBack);
         }
         if (starCount > 2)
         {

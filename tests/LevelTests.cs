@@ -142,4 +142,19 @@ public class LevelTests
         Assert.Null(GameObject.Find("CollectVideoFreeCoinsDialog(Clone)"));
         Assert.Equal(coins + 200, GameRecord.CoinsVolume);
     }
+
+    [Fact]
+    public void StarsCallBackOnceTheLastEarnedStarHasLanded()
+    {
+        Fresh.Install();
+        Scene.WinPage();
+        var area = Object.Instantiate(Resources.Load<GameObject>("Dialogs/WinPageDialog")).transform.Find("StarArea").GetComponent<StarArea>();
+        int done = 0;
+        for (int stars = 1; stars <= 3; stars++)
+        {
+            area.SetStarCount(stars, () => done++, true);
+            Host.Run(1.2f);
+            Assert.Equal(stars, done);
+        }
+    }
 }
