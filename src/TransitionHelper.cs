@@ -64,7 +64,7 @@ public class TransitionHelper : MonoBehaviour
                 // Loading starts only once the screen is fully black.
                 AsyncOperation operation = SceneManager.LoadSceneAsync(sceneName);
                 StartCoroutine(FadeOut(transitionObject, rImg, operation));
-            });
+            }).SetUpdate(true);
 
     }
 
@@ -99,11 +99,11 @@ public class TransitionHelper : MonoBehaviour
         float distance = -960 * Screen.width / 1080f ;
         float rotation = 30f;
 
-        rImg.transform.DOMoveX(distance, 0.5f);
+        rImg.transform.DOMoveX(distance, 0.5f).SetUpdate(true);
         rImg.transform.DORotate(new Vector3(0, 0, rotation), 0.5f).OnComplete(() =>
             {
                 Destroy(transitionObject);
-            });
+            }).SetUpdate(true);
     }
 
     public void DoTransition(string sceneName, bool forward = true)

@@ -105,4 +105,14 @@ public class NavigationTests
         SceneNavigator.GotoChapterList(true, false);
         Assert.Equal("ChapterList", SceneManager.GetActiveScene().name);
     }
+
+    [Fact]
+    public void ARouteTakenWhileTheGameIsPausedStillFadesAndLoads()
+    {
+        StartIn("Settings");
+        Time.timeScale = 0;
+        SceneNavigator.GoHome();
+        Assert.Equal("Home", Fade());
+        Assert.Null(GameObject.Find("InternalTransitionObject"));
+    }
 }
