@@ -91,7 +91,7 @@ public class SpinRewardDialog : Dialog {
 	}
 
 	public void OnSpinClicked() {
-		
+		spinButton.interactable = false;
 		// Chances out of 100: item 2 at 1, item 3 at 5, item 1 at 10, item 0 at 84.
 		int random = Random.Range (0, 100);
 		if (random < 1) {

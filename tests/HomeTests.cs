@@ -52,6 +52,7 @@ public class HomeTests
         var dialog = Object.FindObjectOfType<SpinRewardDialog>();
         Assert.NotNull(dialog);
         dialog.OnSpinClicked();
+        Assert.False(dialog.transform.Find("SpinButton").GetComponent<Button>().interactable);
         Host.Run(5f);
         int stopped = Enumerable.Range(0, 4).Single(i => dialog.transform.Find("Item" + i + "/highlightImage").gameObject.activeSelf);
         int reward = new[] { 1000, 2000, 0, 3000 }[stopped];
