@@ -49,7 +49,7 @@ public class LuckySpinButton : MonoBehaviour
         {
             rotation.z -= 360;
         }
-        else if (rotation.z < 360)
+        else if (rotation.z < 0)
         {
             rotation.z += 360;
         }

@@ -49,6 +49,7 @@ public class MoreSolutionDialog : Dialog<MoreSolutionDialogContext>
     private bool isRewarded;
     private float startTime;
     private bool isCancled = false;
+    private Sequence sequence;
 
     public override void Show()
     {
@@ -75,6 +76,10 @@ public class MoreSolutionDialog : Dialog<MoreSolutionDialogContext>
         Reg.EventDispatcher.RemoveEventListener<AppEvent<string>>("hintVideoRewarded", OnHintVideoReward);
         Reg.EventDispatcher.RemoveEventListener<AppEvent>("hintVideoLoaded", OnHintVideoLoaded);
         Reg.EventDispatcher.RemoveEventListener<AppEvent>("hintVideoClosed", OnHintVideoClosed);
+        if (sequence != null)
+        {
+            sequence.Kill();
+        }
     }
 
     private void Update()
@@ -135,7 +140,7 @@ public class MoreSolutionDialog : Dialog<MoreSolutionDialogContext>
     private void PlayVideoButtonAnim(Button button)
     {
         button.gameObject.transform.localScale = Vector3.one;
-        Sequence sequence = DOTween.Sequence();
+        sequence = DOTween.Sequence();
         sequence.AppendInterval(0.8f);
         sequence.Append(button.gameObject.transform.DOScale(1.1f, 0.2f));
         sequence.Append(button.gameObject.transform.DOScale(1f, 0.2f));
@@ -143,7 +148,7 @@ public class MoreSolutionDialog : Dialog<MoreSolutionDialogContext>
         sequence.Append(button.gameObject.transform.DOScale(1.1f, 0.2f));
         sequence.Append(button.gameObject.transform.DOScale(1f, 0.2f));
         sequence.AppendInterval(0.1f);
-        // -1 loops forever; nothing here keeps the sequence so it can be killed.
+        // -1 loops forever, until OnDestroy kills it.
         sequence.SetLoops(-1);
     }
 

@@ -82,6 +82,7 @@ public class NewMoreSolutionDialog : Dialog<NewMoreSolutionDialogContext>
         Reg.EventDispatcher.RemoveEventListener<AppEvent>("hintVideoLoaded", OnHintVideoLoaded);
         Reg.EventDispatcher.RemoveEventListener<AppEvent>("hintVideoClosed", OnHintVideoClosed);
         Reg.EventDispatcher.RemoveEventListener<AppEvent>("shop_dialog_closed", OnShopDialogClosed);
+        StopVideoButtonAnim(videoButton);
     }
 
     private void Update()
