@@ -18,7 +18,9 @@ public class Bounce : MonoBehaviour
 
     void OnTriggerExit2D(Collider2D other)
     {
-        // Any collider leaving restores the saved material, not only the player.
-        GameController.Instance.ballCollider.sharedMaterial = originMaterial;
+        if (other.gameObject.CompareTag("Player"))
+        {
+            GameController.Instance.ballCollider.sharedMaterial = originMaterial;
+        }
     }
 }

@@ -45,7 +45,7 @@ public class WaterFireContainer : MonoBehaviour {
 
    
 	void OnTriggerEnter2D (Collider2D other) {
-		if(other.gameObject.CompareTag("Player")) {
+		if(isFinish == false && other.gameObject.CompareTag("Player")) {
             // Stops the timer in Update from also reporting a loss after the player arrived.
             isFinish = true;
             //p:游戏成功

@@ -142,4 +142,43 @@ public class LevelTests
         Assert.Null(GameObject.Find("CollectVideoFreeCoinsDialog(Clone)"));
         Assert.Equal(coins + 200, GameRecord.CoinsVolume);
     }
+
+    [Fact]
+    public void BounceZoneAndWaterFireContainerAnswerOnlyThePlayerAndWinOnce()
+    {
+        Scene.Levels();
+        Scene.WinPage();
+        SceneNavigator.GotoLevel(12);
+        Host.Run(1f);
+        var level = GameObject.Find("Level");
+        Collider2D ball = GameController.Instance.ballCollider, target = GameObject.Find("Level/Target").GetComponent<Collider2D>();
+
+        // A line leaving the bounce zone while the ball is still in it keeps the ball bouncy.
+        var zone = Child<Bounce>(level, "Bounce");
+        var bouncy = new PhysicsMaterial2D();
+        Set(zone, "bounceMaterial", bouncy);
+        zone.gameObject.SendMessage("OnTriggerEnter2D", ball);
+        zone.gameObject.SendMessage("OnTriggerExit2D", target);
+        Assert.Same(bouncy, ball.sharedMaterial);
+        zone.gameObject.SendMessage("OnTriggerExit2D", ball);
+        Assert.Null(ball.sharedMaterial);
+
+        // The container: its water emitter, the cup, and the fire with its four particle systems.
+        var box = Child<WaterFireContainer>(level, "WaterFireContainer");
+        var water = Child<ParticleGenerator>(box.gameObject, "Water");
+        Set(water, "particlePrefab", Host.Prefab("Prefabs/Water"));
+        Set(box, "waterGenerator", water);
+        Set(box, "cupShape", Child<SpriteRenderer>(box.gameObject, "Cup").transform);
+        var fire = Child<FireScript>(box.gameObject, "Fire");
+        fire.fireAlpha = Child<ParticleSystem>(fire.gameObject, "FireAlpha").gameObject;
+        fire.fireAdd = Child<ParticleSystem>(fire.gameObject, "FireAdd").gameObject;
+        fire.glow = Child<ParticleSystem>(fire.gameObject, "Glow").gameObject;
+        fire.sparks = Child<ParticleSystem>(fire.gameObject, "Sparks").gameObject;
+        Set(box, "fire", fire.gameObject);
+        Host.Frame();
+        box.gameObject.SendMessage("OnTriggerEnter2D", ball);
+        box.gameObject.SendMessage("OnTriggerEnter2D", ball);
+        Host.Run(3.5f);
+        Assert.Equal(1, UserBehaviour.Instance.GetPassCount(12));
+    }
 }
