@@ -648,10 +648,9 @@ public class GameRecord
 
         int preStar = StarInfo.GetLevelStar(CurrentLevel);
         // Only the gain over the best earlier stars pays; going from 1 to 3 stars at base 40 gives
-        // 40 × (100 − 25) = 3000.
+        // 40 × (100 − 25) / 100 = 30.
         int percentDiff = PercentRewardForStars[currentStars] - PercentRewardForStars[preStar];
-        // The result is base times a percentage value and is not divided by 100.
-        var count = basicCoinsRewarded * percentDiff;
+        var count = basicCoinsRewarded * percentDiff / 100;
 
         // A worse result than before pays nothing.
         return count > 0 ? count : 0;

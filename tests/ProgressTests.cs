@@ -191,6 +191,12 @@ public class ProgressTests
         Assert.Equal(new[] { start + 300, start + 180 }, seen);
         Fresh.Relaunch();
         Assert.Equal(start + 180, GameRecord.CoinsVolume);
+
+        // A win pays the percent of its chapter's base that its stars gain over the best before.
+        GameRecord.CurrentLevel = 7;
+        Assert.Equal(60, GameRecord.GetRewardCoins(3));
+        Finish(6, 1);
+        Assert.Equal(45, GameRecord.GetRewardCoins(3));
     }
 
     /// <summary>A won level as GameController.GameOver records it.</summary>
