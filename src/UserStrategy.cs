@@ -98,6 +98,10 @@ public class UserStrategy
 	
 	public static void VisitCommunity() {
 		int curTime = Utils.TimeUtil.GetCurentUnixTimeStamp();
+		// The first visit of a later day counts from zero again.
+		if (PlayerPrefs.HasKey(PREF_KEY_VISIT_COMMUNITY_TIME) && Utils.TimeUtil.IsLater(curTime, PlayerPrefs.GetInt(PREF_KEY_VISIT_COMMUNITY_TIME))) {
+			PlayerPrefs.SetInt(PREF_KEY_VISIT_COMMUNITY_COUNT, 0);
+		}
 		// The time is written with every visit, so the next read compares against the latest
 		// visit.
 		PlayerPrefs.SetInt(PREF_KEY_VISIT_COMMUNITY_TIME, curTime);

@@ -116,4 +116,19 @@ public class HintStrategyTests
         PlayerPrefs.SetInt("us_show_hint_guide_time", TimeUtil.GetCurentUnixTimeStamp() - 5 * 60);
         Assert.True(UserStrategy.ShouldShowHintHand(7));
     }
+
+    [Fact]
+    public void CommunityAllowsThreeVisitsADayAndALaterDayStartsAnew()
+    {
+        Fresh.Install();
+        for (int i = 0; i < 3; i++)
+        {
+            UserStrategy.VisitCommunity();
+        }
+        Assert.Equal(0, UserStrategy.GetRemainingVisitCommunityCount());
+        // The last visit was two days ago.
+        PlayerPrefs.SetInt("us_visit_community_time", TimeUtil.GetCurentUnixTimeStamp() - 2 * 24 * 3600);
+        UserStrategy.VisitCommunity();
+        Assert.Equal(2, UserStrategy.GetRemainingVisitCommunityCount());
+    }
 }
