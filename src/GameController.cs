@@ -1965,9 +1965,9 @@ public class GameController : BasePageController
 				hintGuideHand.transform.position = new Vector3(hintGuideHand.transform.position.x + 0.15f, hintGuideHand.transform.position.y + 0.6f, hintGuideHand.transform.position.z);
 			}
             isFreeUseEraser = true;
-            // The game is paused while the eraser guide waits for a tap. OnEraserClicked's free
-            // path sets timeScale back to 1. The mask tweens use SetUpdate(true) so they still run
-            // while paused.
+            // The game is paused while the eraser guide waits for a tap. HideEraserGuide, on that
+            // tap or on back, sets timeScale back to 1. The mask tweens use SetUpdate(true) so they
+            // still run while paused.
             Time.timeScale = 0;
 			CPlayerPrefs.SetShowEraserGuide(true);
 		});
@@ -1975,6 +1975,8 @@ public class GameController : BasePageController
 	}
 
 	private void HideEraserGuide() {
+		isFreeUseEraser = false;
+		Time.timeScale = 1;
 		eraserGuideMaskImage.gameObject.SetActive(false);
 		if (painter != null)
 			painter.SetActive(true);

@@ -198,4 +198,26 @@ public class ChallengeTests
         Assert.Null(GameObject.Find("ChallengeContinueDialog(Clone)"));
         Assert.NotNull(GameObject.Find("ChallengeClearDialog(Clone)"));
     }
+
+    [Fact]
+    public void BackWhileTheEraserGuideWaitsForATapResumesTheGameAndTheNextEraseIsPaid()
+    {
+        Scene.Levels();
+        Host.Prefab("Prefabs/Guides/HintGuideHand");
+        Host.Prefab("Prefabs/FloatText").AddComponent<Text>().gameObject.AddComponent<FadeUpAway>();
+        SceneNavigator.StartChallenge(1, false);
+        Host.Run(1f);
+        var trigger = Scene.Child<BoxCollider2D>(GameObject.Find("Level"), "EraserGuideTrigger");
+        trigger.tag = "EraserGuideTrigger";
+        GameObject.Find("Level/Ball").SendMessage("OnTriggerEnter2D", trigger);
+        Host.Run(0.5f);
+        Assert.Equal(0f, Time.timeScale);
+
+        Input.SimulateKeyDown(KeyCode.Escape);
+        Host.Frame();
+        Assert.Equal(1f, Time.timeScale);
+        int coins = GameRecord.CoinsVolume;
+        GameController.Instance.OnEraserClicked();
+        Assert.Equal(coins - GameRecord.ERASER_COST, GameRecord.CoinsVolume);
+    }
 }

@@ -150,6 +150,11 @@ public static class Scene
         {
             Child<Image>(Child<Image>(nav, name).gameObject, "WhiteBg");
         }
+        // The guide masks stay hidden until a guide shows one.
+        foreach (var name in new[] { "FreeCoinGuideMaskImage", "EraserGuideMaskImage", "HintGuideMaskImage", "ShopGuideMaskImage" })
+        {
+            nav.transform.Find(name).gameObject.SetActive(false);
+        }
         var stars = Child<StarProgress>(nav, "StarProgress");
         Set(stars, "bar", Child<Image>(stars.gameObject, "Bar"));
         Set(stars, "twoStarMark", Child<Image>(stars.gameObject, "TwoStar"));
