@@ -973,8 +973,8 @@ public class GameController : BasePageController
 
 	public void OnBackClicked()
 	{
-		Reg.videoRecordStatus = false;
 		CancleRecord();
+		Reg.videoRecordStatus = false;
 		if (!_isFreeze)
 		{
 			if (SceneNavigator.mIsChallenge) {
@@ -987,8 +987,8 @@ public class GameController : BasePageController
 
 	public void OnPauseClicked()
 	{
-		Reg.videoRecordStatus = false;
 		CancleRecord();
+		Reg.videoRecordStatus = false;
 		if (!_isFreeze)
 		{
 			DialogUtil.ShowDialogWithContext("PauseDialog", new PauseDialogContext(SceneNavigator.mIsChallenge));
@@ -1675,8 +1675,8 @@ public class GameController : BasePageController
     
 	/// <summary>
 	/// Recording starts only when recording is toggled on, ink is not empty, no run has finished,
-	/// the device allows it and nothing is recording. Each guard also appears in StopRecord,
-	/// CancleRecord and OnReplay, so their results stay in step.
+	/// the device allows it and nothing is recording. The guards but the ink one also appear in
+	/// StopRecord and CancleRecord, so a clip that used up the ink is still stopped.
 	/// </summary>
 	public void StartRecord(AppEvent appEvent){
 		if (!Reg.videoRecordStatus) {
@@ -1711,9 +1711,6 @@ public class GameController : BasePageController
 		if (!Reg.videoRecordStatus) {
 			return;
 		}
-		if (GameRecord.InkVolume == 0) {
-			return;
-		}
 		if (recordFinished) {
 			return;
 		}
@@ -1735,9 +1732,6 @@ public class GameController : BasePageController
 		if (!Reg.videoRecordStatus) {
 			return;
 		}
-		if (GameRecord.InkVolume == 0) {
-			return;
-		}
 		if (recordFinished || recordCancled) {
 			return;	
 		}
@@ -1757,9 +1751,6 @@ public class GameController : BasePageController
 	/// </summary>
 	private void OnReplay(string path){
 		if (!Reg.videoRecordStatus) {
-			return;
-		}
-		if (GameRecord.InkVolume == 0) {
 			return;
 		}
 		if (recordCancled) {
