@@ -81,6 +81,8 @@ public class CameraSmoothlyMove : MonoBehaviour
 
         OnStop = actionStop;
         this.speed = speed;
+        timeTotal = 0;
+        delayTotal = 0;
         isStarting = true;
     }
 
@@ -96,8 +98,7 @@ public class CameraSmoothlyMove : MonoBehaviour
     }
 
     /// <summary>
-    /// Leaves the timers as they are, so another StartMoving continues from the earlier time and
-    /// delay totals.
+    /// Leaves the timers as they are; another StartMoving sets them back to zero.
     /// </summary>
     public void StopMoving()
     {
