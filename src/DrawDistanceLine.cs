@@ -39,4 +39,13 @@ public class DrawDistanceLine : MonoBehaviour
             lineRenderer.SetPosition(1, targetPosition);
         }
     }
+
+    void OnDestroy()
+    {
+        if (lineRenderer != null)
+        {
+            Destroy(lineRenderer.material);
+            Destroy(lineRenderer.gameObject);
+        }
+    }
 }

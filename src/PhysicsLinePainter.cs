@@ -136,6 +136,7 @@ public class PhysicsLinePainter : MonoBehaviour {
 				pointsList.Add ( mousePos );
 
 				if (tempLine != null) {
+					Destroy ( tempLine.material );
 					Destroy ( tempLine.gameObject );
 					tempLine = null;
 				}
@@ -272,6 +273,7 @@ public class PhysicsLinePainter : MonoBehaviour {
 			return;
 		}
 		if (tempLine != null) {
+			Destroy ( tempLine.material );
 			Destroy ( tempLine.gameObject );
 			tempLine = null;
 		}
