@@ -182,4 +182,19 @@ public class HintStrategyTests
         Host.Run(2f);
         Assert.False(light.gameObject.activeSelf);
     }
+
+    [Fact]
+    public void CommunityAllowsThreeVisitsADayAndALaterDayStartsAnew()
+    {
+        Fresh.Install();
+        for (int i = 0; i < 3; i++)
+        {
+            UserStrategy.VisitCommunity();
+        }
+        Assert.Equal(0, UserStrategy.GetRemainingVisitCommunityCount());
+        // The last visit was two days ago.
+        PlayerPrefs.SetInt("us_visit_community_time", TimeUtil.GetCurentUnixTimeStamp() - 2 * 24 * 3600);
+        UserStrategy.VisitCommunity();
+        Assert.Equal(2, UserStrategy.GetRemainingVisitCommunityCount());
+    }
 }
