@@ -131,6 +131,40 @@ public static class Scene
         return go;
     }
 
+    /// <summary>The level's hint button as the editor lays it out: its animation with the flash, the bulb (holding the cost image) and the light, hidden until shown.</summary>
+    public static HintButtonAnim HintButton(GameObject parent)
+    {
+        var hint = Child<Button>(parent, "HintButton").gameObject;
+        var anim = hint.AddComponent<HintButtonAnim>();
+        Set(anim, "hintButton", hint.GetComponent<RectTransform>());
+        Set(anim, "flashShadow", Child<Image>(hint, "FlashShadow").gameObject);
+        var bulb = Child<Image>(hint, "HintImage");
+        Child<Image>(bulb.gameObject, "Image");
+        Set(anim, "hintImage", bulb);
+        var light = Child<Image>(hint, "LightBg");
+        light.gameObject.SetActive(false);
+        Set(anim, "hintButtonLightBg", light);
+        return anim;
+    }
+
+    /// <summary>The level's float hint as the editor lays it out: its images, texts, click area and particle, flying to target.</summary>
+    public static FloatHintAnim FloatHint(GameObject parent, RectTransform target)
+    {
+        var hint = Child<FloatHintAnim>(parent, "FloatHintContainer");
+        hint.gameObject.AddComponent<RectTransform>();
+        foreach (var part in new[] { "countDownImage", "innerImage", "lightBgImage", "hintImage", "coinImage" })
+        {
+            Set(hint, part, Child<Image>(hint.gameObject, part));
+        }
+        Set(hint, "text", Child<Text>(hint.gameObject, "Text"));
+        Set(hint, "cointText", Child<Text>(hint.gameObject, "CoinText"));
+        Set(hint, "container", Child<RectTransform>(hint.gameObject, "Container").gameObject);
+        Set(hint, "target", target);
+        Set(hint, "clickArea", Child<Button>(hint.gameObject, "ClickArea"));
+        Set(hint, "particle", Child<Transform>(hint.gameObject, "Particle").gameObject);
+        return hint;
+    }
+
     /// <summary>A Level&lt;realId&gt; scene as the editor lays it out, only the parts GameController's Start and win/loss touch.</summary>
     public static void Level()
     {
@@ -159,15 +193,7 @@ public static class Scene
         Set(stars, "bar", Child<Image>(stars.gameObject, "Bar"));
         Set(stars, "twoStarMark", Child<Image>(stars.gameObject, "TwoStar"));
         Set(stars, "threeStarMark", Child<Image>(stars.gameObject, "ThreeStar"));
-        var hint = Child<Button>(nav, "HintButton").gameObject;
-        var anim = hint.AddComponent<HintButtonAnim>();
-        Set(anim, "hintButton", hint.GetComponent<RectTransform>());
-        Set(anim, "flashShadow", Child<Image>(hint, "FlashShadow").gameObject);
-        Child<Image>(Node(hint, "HintImage"), "Image");
-        Child<Image>(hint, "LightBg");
-        var floatHint = Child<FloatHintAnim>(nav, "FloatHintContainer");
-        floatHint.gameObject.AddComponent<RectTransform>();
-        Set(floatHint, "clickArea", Child<Button>(floatHint.gameObject, "ClickArea"));
+        FloatHint(nav, (RectTransform)HintButton(nav).transform);
         Child<Text>(nav, "CoinText").gameObject.AddComponent<Button>();
         Child<Button>(ui, "SkipButton");
         var progress = Child<LevelProgressSetter>(ui, "LevelProgress");

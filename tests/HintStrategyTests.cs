@@ -118,20 +118,9 @@ public class HintStrategyTests
         Assert.True(UserStrategy.ShouldShowHintHand(7));
     }
 
-    /// <summary>The level's float hint as the editor lays it out: its images, texts, click area, particle and target.</summary>
     static FloatHintAnim FloatHint()
     {
-        var hint = Scene.Child<FloatHintAnim>(null, "FloatHintContainer");
-        foreach (var part in new[] { "countDownImage", "innerImage", "lightBgImage", "hintImage", "coinImage" })
-        {
-            Scene.Set(hint, part, Scene.Child<Image>(hint.gameObject, part));
-        }
-        Scene.Set(hint, "text", Scene.Child<Text>(hint.gameObject, "Text"));
-        Scene.Set(hint, "cointText", Scene.Child<Text>(hint.gameObject, "CoinText"));
-        Scene.Set(hint, "container", Scene.Child<RectTransform>(hint.gameObject, "Container").gameObject);
-        Scene.Set(hint, "target", Scene.Child<RectTransform>(null, "HintButton"));
-        Scene.Set(hint, "clickArea", Scene.Child<Button>(hint.gameObject, "ClickArea"));
-        Scene.Set(hint, "particle", Scene.Child<Transform>(hint.gameObject, "Particle").gameObject);
+        var hint = Scene.FloatHint(null, Scene.Child<RectTransform>(null, "HintButton"));
         Host.Frame();
         return hint;
     }
@@ -166,21 +155,15 @@ public class HintStrategyTests
     public void HintButtonStoppedDuringItsDropStartsNoLoop()
     {
         Fresh.Install();
-        var button = Scene.Child<RectTransform>(null, "HintButton");
-        var anim = button.gameObject.AddComponent<HintButtonAnim>();
-        Scene.Set(anim, "hintButton", button);
-        Scene.Set(anim, "flashShadow", Scene.Child<Image>(button.gameObject, "FlashShadow").gameObject);
-        var light = Scene.Child<Image>(button.gameObject, "LightBg");
-        light.gameObject.SetActive(false);
-        Scene.Set(anim, "hintButtonLightBg", light);
-        Scene.Set(anim, "hintImage", Scene.Child<Image>(button.gameObject, "HintImage"));
+        var anim = Scene.HintButton(null);
+        var light = anim.transform.Find("LightBg").gameObject;
         Host.Frame();
 
         anim.StartAnim(true);
         Host.Run(0.5f);
         anim.StopAnim();
         Host.Run(2f);
-        Assert.False(light.gameObject.activeSelf);
+        Assert.False(light.activeSelf);
     }
 
     [Fact]
