@@ -1048,13 +1048,13 @@ public class GameController : BasePageController
 			return;
 		}
 		// A paid erase costs 100 coins and removes every object tagged Line.
-		if (GameRecord.CoinsVolume >= 100) {
-			GameRecord.CostCoins(100);
+		if (GameRecord.CoinsVolume >= GameRecord.ERASER_COST) {
+			GameRecord.CostCoins(GameRecord.ERASER_COST);
 			GameObject[] tags = GameObject.FindGameObjectsWithTag("Line");
 			foreach (GameObject tag in tags){
 				Destroy(tag);
 			}
-			FadeUpAway.ShowText(levelUI.transform, "-" + 100);
+			FadeUpAway.ShowText(levelUI.transform, "-" + GameRecord.ERASER_COST);
 			PlatformUtils.ReportEvent("continuous", "eraser", "use");
 		} else {
 			DialogUtil.ShowDialog("ShopDialog");
