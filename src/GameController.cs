@@ -370,7 +370,7 @@ public class GameController : BasePageController
 			}, this);
 			// The ink reward ad is preloaded only for levels with hints when coins are below the
 			// 200 hint price.
-			if (hintsGroup != null && hintsGroup.Length > 0 && GameRecord.CoinsVolume < 200) {
+			if (hintsGroup != null && hintsGroup.Length > 0 && GameRecord.CoinsVolume < GameRecord.HINT_COST) {
 				AppHintRewardAd.GetInk.LoadAd();
 			}
             if (!AppHintRewardAd.PlayingFreeCoins.IsLoaded()) {
@@ -1176,14 +1176,14 @@ public class GameController : BasePageController
         } else if (LevelHintsGainSteps >= hintsGroup.Length) {
             PlatformUtils.showToastAndroid("No more steps!");
             return;
-		} else if (GameRecord.CoinsVolume >= 200) {
+		} else if (GameRecord.CoinsVolume >= GameRecord.HINT_COST) {
 			// The first 200-coin hint opens a reminder dialog instead of charging. Spending starts
 			// only after that dialog has set its flag.
 			if (!CPlayerPrefs.GetBool("shown_cost_coins_for_hint", false)) {
 				DialogUtil.ShowDialog("HintRemindDialog");
 				return;
 			} else {
-				GameRecord.CostCoins(200);
+				GameRecord.CostCoins(GameRecord.HINT_COST);
 				OnHintCost();
 				CPlayerPrefs.SetUsedHint(true);
 			}
@@ -1620,7 +1620,7 @@ public class GameController : BasePageController
           
 			// Low coins preload the ink reward ad. The hint cost badge hides only after the
 			// nav-bar notice has been shown.
-			if (GameRecord.CoinsVolume < 200){
+			if (GameRecord.CoinsVolume < GameRecord.HINT_COST){
 				if (CPlayerPrefs.GetBool("shown_nav_bar_cost_coins_for_hint", false)) {
 					hintButtonCostCoins.gameObject.SetActive(false);
 				}
