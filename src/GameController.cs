@@ -1670,7 +1670,7 @@ public class GameController : BasePageController
 		{
 			return;
 		}
-		FadeUpAway.ShowText(levelUI.transform, "+" + 10);
+		FadeUpAway.ShowText(levelUI.transform, "+" + GameRecord.COINS_IN_GAME);
 	}
     
 	/// <summary>
