@@ -138,8 +138,8 @@ public class GameController : BasePageController
 		// keep currentLevel at its default of 0.
 		if (scene.name.ToLower().IndexOf("level") == 0)
 		{
-			var order = scene.name.ToLower().Substring("level".Length);
-			currentLevel = GameRecord.GetOrderById(int.Parse(order));
+			var levelId = scene.name.ToLower().Substring("level".Length);
+			currentLevel = GameRecord.GetOrderById(int.Parse(levelId));
 			GameRecord.CurrentLevel = currentLevel;
 		}
 		painter = GameObject.Find("Painter");
