@@ -1106,10 +1106,10 @@ public class GameController : BasePageController
     }
 
 	private void WakeUpAllGravityObj(){
-		GameObject tag = GameObject.Find("GravityTriggerContainer");
+		GameObject gravityTriggerContainer = GameObject.Find("GravityTriggerContainer");
 		// Bodies are woken all at once only when there is no GravityTriggerContainer. With one
 		// present, each body waits for its own active_gravity event.
-		if (tag == null && rigid2Wakeup != null && rigid2Wakeup.Length > 0) {
+		if (gravityTriggerContainer == null && rigid2Wakeup != null && rigid2Wakeup.Length > 0) {
 			foreach (Rigidbody2D rigid in rigid2Wakeup){
 				if (rigid != null) {
 					rigid.WakeUp();
