@@ -138,8 +138,8 @@ public class GameController : BasePageController
 		// keep currentLevel at its default of 0.
 		if (scene.name.ToLower().IndexOf("level") == 0)
 		{
-			var order = scene.name.ToLower().Substring("level".Length);
-			currentLevel = GameRecord.GetOrderById(int.Parse(order));
+			var levelId = scene.name.ToLower().Substring("level".Length);
+			currentLevel = GameRecord.GetOrderById(int.Parse(levelId));
 			GameRecord.CurrentLevel = currentLevel;
 		}
 		painter = GameObject.Find("Painter");
@@ -370,7 +370,7 @@ public class GameController : BasePageController
 			}, this);
 			// The ink reward ad is preloaded only for levels with hints when coins are below the
 			// 200 hint price.
-			if (hintsGroup != null && hintsGroup.Length > 0 && GameRecord.CoinsVolume < 200) {
+			if (hintsGroup != null && hintsGroup.Length > 0 && GameRecord.CoinsVolume < GameRecord.HINT_COST) {
 				AppHintRewardAd.GetInk.LoadAd();
 			}
             if (!AppHintRewardAd.PlayingFreeCoins.IsLoaded()) {
@@ -1048,13 +1048,13 @@ public class GameController : BasePageController
 			return;
 		}
 		// A paid erase costs 100 coins and removes every object tagged Line.
-		if (GameRecord.CoinsVolume >= 100) {
-			GameRecord.CostCoins(100);
+		if (GameRecord.CoinsVolume >= GameRecord.ERASER_COST) {
+			GameRecord.CostCoins(GameRecord.ERASER_COST);
 			GameObject[] tags = GameObject.FindGameObjectsWithTag("Line");
 			foreach (GameObject tag in tags){
 				Destroy(tag);
 			}
-			FadeUpAway.ShowText(levelUI.transform, "-" + 100);
+			FadeUpAway.ShowText(levelUI.transform, "-" + GameRecord.ERASER_COST);
 			PlatformUtils.ReportEvent("continuous", "eraser", "use");
 		} else {
 			DialogUtil.ShowDialog("ShopDialog");
@@ -1106,10 +1106,10 @@ public class GameController : BasePageController
     }
 
 	private void WakeUpAllGravityObj(){
-		GameObject tag = GameObject.Find("GravityTriggerContainer");
+		GameObject gravityTriggerContainer = GameObject.Find("GravityTriggerContainer");
 		// Bodies are woken all at once only when there is no GravityTriggerContainer. With one
 		// present, each body waits for its own active_gravity event.
-		if (tag == null && rigid2Wakeup != null && rigid2Wakeup.Length > 0) {
+		if (gravityTriggerContainer == null && rigid2Wakeup != null && rigid2Wakeup.Length > 0) {
 			foreach (Rigidbody2D rigid in rigid2Wakeup){
 				if (rigid != null) {
 					rigid.WakeUp();
@@ -1176,14 +1176,14 @@ public class GameController : BasePageController
         } else if (LevelHintsGainSteps >= hintsGroup.Length) {
             PlatformUtils.showToastAndroid("No more steps!");
             return;
-		} else if (GameRecord.CoinsVolume >= 200) {
+		} else if (GameRecord.CoinsVolume >= GameRecord.HINT_COST) {
 			// The first 200-coin hint opens a reminder dialog instead of charging. Spending starts
 			// only after that dialog has set its flag.
 			if (!CPlayerPrefs.GetBool("shown_cost_coins_for_hint", false)) {
 				DialogUtil.ShowDialog("HintRemindDialog");
 				return;
 			} else {
-				GameRecord.CostCoins(200);
+				GameRecord.CostCoins(GameRecord.HINT_COST);
 				OnHintCost();
 				CPlayerPrefs.SetUsedHint(true);
 			}
@@ -1620,7 +1620,7 @@ public class GameController : BasePageController
           
 			// Low coins preload the ink reward ad. The hint cost badge hides only after the
 			// nav-bar notice has been shown.
-			if (GameRecord.CoinsVolume < 200){
+			if (GameRecord.CoinsVolume < GameRecord.HINT_COST){
 				if (CPlayerPrefs.GetBool("shown_nav_bar_cost_coins_for_hint", false)) {
 					hintButtonCostCoins.gameObject.SetActive(false);
 				}
@@ -1670,7 +1670,7 @@ public class GameController : BasePageController
 		{
 			return;
 		}
-		FadeUpAway.ShowText(levelUI.transform, "+" + 10);
+		FadeUpAway.ShowText(levelUI.transform, "+" + GameRecord.COINS_IN_GAME);
 	}
     
 	/// <summary>
