@@ -75,9 +75,9 @@ public class ChallengeInfos {
     private void VerifyChallenges()
     {
         // Duplicate ids are only logged, never removed.
-        var dd = from x in challenges group x by x.id into y where y.Count() > 1 select y;
-        var ids = dd.ToList();
-        foreach (var g in ids)
+        var duplicates = from x in challenges group x by x.id into y where y.Count() > 1 select y;
+        var duplicateGroups = duplicates.ToList();
+        foreach (var g in duplicateGroups)
         {
             Debug.LogError("challengeId = " + g.Key + " has duplicated config");
         }
