@@ -161,12 +161,12 @@ public class ChallengeInfos {
         {
             // A remainder of 0 means the last slot of the chapter: order 10 with 5 per chapter is
             // level 5, not 0.
-            int t = currentLevelOrder % currentChallenge.levelCountPerChapter;
-            if (t == 0)
+            int levelInChapter = currentLevelOrder % currentChallenge.levelCountPerChapter;
+            if (levelInChapter == 0)
             {
-                t = currentChallenge.levelCountPerChapter;
+                levelInChapter = currentChallenge.levelCountPerChapter;
             }
-            return t;
+            return levelInChapter;
         }
         return 1;
     }
