@@ -229,11 +229,11 @@ public class PhysicsLinePainter : MonoBehaviour {
 		line.useWorldSpace = false;
 
 		// rigidbody for the line
-		var lr = line.gameObject.AddComponent<Rigidbody2D> ();
-		lr.gravityScale = 0;
+		var lineRigidbody = line.gameObject.AddComponent<Rigidbody2D> ();
+		lineRigidbody.gravityScale = 0;
 		// No gravity and asleep while drawing. EndPainting copies the ball's gravity scale onto
 		// it.
-		lr.Sleep ();
+		lineRigidbody.Sleep ();
 
 		if (powderSystem == null) {
 			// The prefab's color is set before Instantiate so the copy takes the line color. The
