@@ -75,9 +75,9 @@ public class ChallengeInfos {
     private void VerifyChallenges()
     {
         // Duplicate ids are only logged, never removed.
-        var dd = from x in challenges group x by x.id into y where y.Count() > 1 select y;
-        var ids = dd.ToList();
-        foreach (var g in ids)
+        var duplicates = from x in challenges group x by x.id into y where y.Count() > 1 select y;
+        var duplicateGroups = duplicates.ToList();
+        foreach (var g in duplicateGroups)
         {
             Debug.LogError("challengeId = " + g.Key + " has duplicated config");
         }
@@ -161,12 +161,12 @@ public class ChallengeInfos {
         {
             // A remainder of 0 means the last slot of the chapter: order 10 with 5 per chapter is
             // level 5, not 0.
-            int t = currentLevelOrder % currentChallenge.levelCountPerChapter;
-            if (t == 0)
+            int levelInChapter = currentLevelOrder % currentChallenge.levelCountPerChapter;
+            if (levelInChapter == 0)
             {
-                t = currentChallenge.levelCountPerChapter;
+                levelInChapter = currentChallenge.levelCountPerChapter;
             }
-            return t;
+            return levelInChapter;
         }
         return 1;
     }
