@@ -54,7 +54,7 @@ public class NewMoreSolutionDialog : Dialog<NewMoreSolutionDialogContext>
     /// Counts down with Time.deltaTime, so the countdown stops while timeScale is 0; with 8 s
     /// remaining and 2 s elapsed, the fill is 6/8 = 0.75.
     /// </summary>
-    private float countDownTime = 8.0f;
+    private float countDownTime = MaxCountDownTime;
     private const int COST_COINS = 200;
     private Sequence sequence;
 
@@ -215,9 +215,9 @@ public class NewMoreSolutionDialog : Dialog<NewMoreSolutionDialogContext>
 
         // Resets the countdown to the full 8 s, giving the player the whole time again after
         // shopping.
-        if (countDownTime < 8.0f)
+        if (countDownTime < MaxCountDownTime)
         {
-            countDownTime = 8.0f;
+            countDownTime = MaxCountDownTime;
         }
     }
 
