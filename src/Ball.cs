@@ -155,7 +155,7 @@ public class Ball : MonoBehaviour
     {
         SoundHelper.SingleCoin();
         // Each coin is worth 10.
-        GameRecord.AddCoins(10);
+        GameRecord.AddCoins(GameRecord.COINS_IN_GAME);
         Reg.EventDispatcher.DispatchEvent(new AppEvent<GameObject>("catch_coin", coinGameObject));
     }
 
