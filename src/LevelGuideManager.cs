@@ -15,8 +15,7 @@ public class LevelGuideManager
         // resource yields null.
         int realIndex = GameRecord.GetRealLevelId(level);
         var prefabName = "Prefabs/Guides/Guide_" + realIndex;
-        GameObject newPrefab = (GameObject)Resources.Load<GameObject>(prefabName);
-        return newPrefab;
+        return Resources.Load<GameObject>(prefabName);
     }
 
     private static LevelGuideManager instance = null;
