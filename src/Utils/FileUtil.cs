@@ -153,7 +153,7 @@ namespace Utils
 			// The platform call takes a JSON array of ids, so the single id is wrapped in a
 			// one-element array.
 			JSONArray ja = new JSONArray ();
-			ja.Add ((JSONNode)id);
+			ja.Add (id);
 
 			PlatformUtils.DownloadScreenshotFile (ja.ToString ());
 		}
