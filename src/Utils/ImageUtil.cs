@@ -57,11 +57,11 @@ namespace Utils
 		    Texture2D texture = null;
 		    if (File.Exists(filePath))
 		    {
-			    var _testImageFile = File.ReadAllBytes(filePath);
+			    var imageBytes = File.ReadAllBytes(filePath);
                 // 2x2 is only a placeholder; LoadImage resizes the texture to the decoded image.
                 // Returns null when the file is missing.
                 texture = new Texture2D(2, 2);
-                texture.LoadImage(_testImageFile);
+                texture.LoadImage(imageBytes);
 		    }
 		    return texture;
 		}
