@@ -13,13 +13,13 @@ public class DrawRectOutline : MonoBehaviour
         lineRenderer = GetComponent<LineRenderer>();
         lineRenderer.material = new Material(Shader.Find("Mobile/Particles/Alpha Blended"));
 
-        var topR = new Vector3(0.5f, -0.5f, 0);
-        var topL = new Vector3(0.5f, 0.5f, 0);
-        var bottomL = new Vector3(-0.5f, 0.5f, 0);
-        var bottomR = new Vector3(-0.5f, -0.5f, 0);
+        var bottomR = new Vector3(0.5f, -0.5f, 0);
+        var topR = new Vector3(0.5f, 0.5f, 0);
+        var topL = new Vector3(-0.5f, 0.5f, 0);
+        var bottomL = new Vector3(-0.5f, -0.5f, 0);
 
         // Four corners with loop set; the loop draws the fourth side.
-        Vector3[] rectPositions = { topR, topL, bottomL, bottomR };
+        Vector3[] rectPositions = { bottomR, topR, topL, bottomL };
         lineRenderer.positionCount = rectPositions.Length;
         lineRenderer.sortingOrder = 1;
         lineRenderer.positionCount = rectPositions.Length;
