@@ -70,7 +70,7 @@ public class HintRemindDialog : Dialog
         }
         // Coins are deducted here without a balance check, so the caller must only open this
         // dialog when 200 coins are affordable.
-        GameRecord.CostCoins(200);
+        GameRecord.CostCoins(GameRecord.HINT_COST);
         Reg.OnHintCost.Invoke();
         CPlayerPrefs.SetUsedHint(true);
         Close();
