@@ -65,7 +65,7 @@ public class HintRemindDialog : Dialog
         {
             // The flag is saved only while the "don't remind" toggle is on, and the toggle starts
             // on.
-            CPlayerPrefs.SetBool(PrefKeys.PREF_KEY_SHOWN_COST_COINS_FOR_HINT, true);
+            CPlayerPrefs.SetBool("shown_cost_coins_for_hint", true);
             CPlayerPrefs.Save();
         }
         // Coins are deducted here without a balance check, so the caller must only open this
