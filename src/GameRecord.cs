@@ -118,25 +118,25 @@ public class GameRecord
         LoadLevelConfig();
         mNormalCurrentLevel = PlayerPrefs.GetInt("new_current_level", -1);
         mNormalMaxPassedLevel = PlayerPrefs.GetInt("new_max_passed_level", -1);
-        // n is how many saved level numbers past COINS_IN_GAME shift down when old progress is
-        // migrated; with COINS_IN_GAME 10 and 5 tutorial levels, n is 5.
-        var n = COINS_IN_GAME - TutorialLevelCount;
+        // n is how many saved level numbers past the old 10-level tutorial block shift down when
+        // old progress is migrated; with 5 tutorial levels, n is 5.
+        var n = StarInfos.TutorialLevelCountInList - TutorialLevelCount;
         // Only when the newer keys are missing are the older keys read and renumbered; once a new
         // key is written, this branch no longer runs.
         if (mNormalCurrentLevel == -1 || mNormalMaxPassedLevel == -1)
         {
             mNormalCurrentLevel = PlayerPrefs.GetInt("current_level", 1);
             mNormalMaxPassedLevel = PlayerPrefs.GetInt("max_passed_level", 0);
-            if (mNormalCurrentLevel > COINS_IN_GAME)
+            if (mNormalCurrentLevel > StarInfos.TutorialLevelCountInList)
             {
                 // A saved level above 10 moves down by n but never below 10; with n = 5, old level
                 // 18 becomes 13, and old level 12 becomes 10.
-                mNormalCurrentLevel = Math.Max(mNormalCurrentLevel - n, COINS_IN_GAME);
+                mNormalCurrentLevel = Math.Max(mNormalCurrentLevel - n, StarInfos.TutorialLevelCountInList);
             }
 
-            if (mNormalMaxPassedLevel > COINS_IN_GAME)
+            if (mNormalMaxPassedLevel > StarInfos.TutorialLevelCountInList)
             {
-                mNormalMaxPassedLevel = Math.Max(mNormalMaxPassedLevel - n, COINS_IN_GAME);
+                mNormalMaxPassedLevel = Math.Max(mNormalMaxPassedLevel - n, StarInfos.TutorialLevelCountInList);
             }
         }
 
@@ -300,10 +300,9 @@ public class GameRecord
     public const int COINS_IN_GAME = 10;
 
     /// <summary>
-    /// Indexed by star count 0 to 3; a fourth entry reuses ERASER_COST, which is 100, as full
-    /// reward.
+    /// Indexed by star count 0 to 3; three stars give the full reward.
     /// </summary>
-    public static readonly int[] PercentRewardForStars = { 0, 25, 60, ERASER_COST };
+    public static readonly int[] PercentRewardForStars = { 0, 25, 60, 100 };
     
     public static void Win(int level)
     {
@@ -511,9 +510,8 @@ public class GameRecord
     public static string GetFirstTwoChapterLevelIds()
     {
         var levelIds = new JSONArray();
-        // MORE_COINS_REWARDED_EVERY_CHAPTER, 20, is used here as the count of first orders to
-        // fetch.
-        for (int i = 0; i < MORE_COINS_REWARDED_EVERY_CHAPTER; i++)
+        // The first 20 orders are fetched.
+        for (int i = 0; i < 20; i++)
         {
             var levelId = GetRealLevelId(i + 1);
             if (!downloadScreenshotLevelIds.Contains(levelId))
